@@ -822,10 +822,10 @@ namespace DImagerie
 			}
 			if(nomFichier.ShowDialog(this)==DialogResult.OK && nomFichier.FileName!="")
 			{
-				// Doubles the last backslash, then keeps everything up to and including the first
+				// Doubles the last separator, then keeps everything up to and including the first
 				// of the pair, so chemin is the folder path ending in a single separator.
-				string chemin2=nomFichier.FileName.Insert(nomFichier.FileName.LastIndexOf("\\")+1,"\\");
-				chemin=chemin2.Substring(0,nomFichier.FileName.LastIndexOf("\\")+1);
+				string chemin2=nomFichier.FileName.Insert(nomFichier.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1,System.IO.Path.DirectorySeparatorChar.ToString());
+				chemin=chemin2.Substring(0,nomFichier.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 				// The filter index and the file extension must both match before a reader is
 				// chosen; any other combination loads nothing and keeps the previous volume.
 				if(nomFichier.FilterIndex==1 && nomFichier.FileName.Substring(nomFichier.FileName.Length-1-2).CompareTo(".3d")==0)
@@ -911,7 +911,7 @@ namespace DImagerie
 						// When a view already exists, it is given the new volume's texture instead
 						// of being recreated; otherwise a view is created once and added to the
 						// panel.
-						fenetreOpenGL.setTexture(images3D.getTab(trackBarZ.Value),trackBarZ.Value);
+						fenetreOpenGL.setTextureZ(images3D.getTabZ(trackBarZ.Value),trackBarZ.Value);
 					}
 					else
 					{
@@ -920,15 +920,18 @@ namespace DImagerie
 						fenetreOpenGL.Draw();
 					}
 				}
-				// Runs whenever the dialog returned OK, even if no reader matched, so the controls
-				// are enabled according to the dialog result alone.
-				BoxCommande.Enabled=true;
-				trackBarX.Enabled=false;
-				trackBarY.Enabled=false;
-				trackBarZ.Enabled=false;
-				radioTrackBall.Checked=true;
-				menuItemFermer.Enabled=true;
-				checkBoxMaillage.Visible = false;
+				// Runs whenever the dialog returned OK and a volume is there (the new one, or the
+				// previous one when no reader matched).
+				if(images3D!=null)
+				{
+					BoxCommande.Enabled=true;
+					trackBarX.Enabled=false;
+					trackBarY.Enabled=false;
+					trackBarZ.Enabled=false;
+					radioTrackBall.Checked=true;
+					menuItemFermer.Enabled=true;
+					checkBoxMaillage.Visible = false;
+				}
 			}
 			progressBar1.Visible=false;
 			labelChargement.Visible=false;

@@ -1,0 +1,30 @@
+using System.Runtime.InteropServices;
+
+// Module natif : FFTW (libfftw3 de Debian). Les tableaux de complexes viennent du tas sous 2 Go.
+internal static unsafe partial class Module1
+{
+    private const string FFTW = "libfftw3.so.3";
+
+    // Phase de l'image mémorisée par la synthèse de Fourier, et 0 tant qu'elle n'est pas prise.
+    public static double* tempPhase;
+    public static int nonPhase;
+
+    public static void* fftw_malloc(uint taille)
+    {
+        return malloc(taille);
+    }
+
+    public static void fftw_free(void* memoire)
+    {
+        free(memoire);
+    }
+
+    [DllImport(FFTW)]
+    public static extern fftw_plan_s* fftw_plan_dft_3d(int n0, int n1, int n2, FftwComplex* entree, FftwComplex* sortie, int signe, uint options);
+
+    [DllImport(FFTW)]
+    public static extern void fftw_execute(fftw_plan_s* plan);
+
+    [DllImport(FFTW)]
+    public static extern void fftw_destroy_plan(fftw_plan_s* plan);
+}
