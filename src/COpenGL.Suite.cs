@@ -40,6 +40,15 @@ internal unsafe partial class COpenGL
         }
     }
 
+    // Un Panel ne prend pas le focus : la vue doit le prendre quand la souris y entre pour
+    // recevoir la molette et les touches.
+    protected override void Select(bool directed, bool forward)
+    {
+        SetStyle(ControlStyles.Selectable, true);
+        base.Select(directed, forward);
+        Focus();
+    }
+
     // Format de pixel double tampon RGBA avec profondeur, puis contexte GL rendu courant.
     public void MySetPixelFormat(DeviceContext* hdc)
     {

@@ -650,6 +650,6 @@ bool value)
     public void ReleaseResources()
     {
         System.GC.SuppressFinalize(this);
-        Dispose(false);
+        Dispose(true);
     }
 }
