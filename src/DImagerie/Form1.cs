@@ -1076,10 +1076,9 @@ namespace DImagerie
 						hasard.Next(0,4);
 						if(Module1.nonPhase==0)
 						{
-							// Phase is taken as acos(real/|z|), which falls in [0, π], so the sign
-							// of the imaginary part is not kept. When |z| is 0 the ratio is NaN
-							// and so is the stored phase.
-							Module1.tempPhase[ind]=Math.Acos(reel/norme);
+							// Phase is taken as atan2(imaginary, real), in ]-π, π], so the sign
+							// of the imaginary part is kept; it is 0 where |z| is 0.
+							Module1.tempPhase[ind]=Math.Atan2(imag,reel);
 						}
 					}
 				}
@@ -1099,8 +1098,8 @@ namespace DImagerie
 			Module1.fftw_execute(planInverse);
 			double max=0d;
 			double min=1e+38;
-			// Min and max are taken from the real parts, starting at element 1. The pointer only
-			// moves in the outer loop, so (largeur-1) elements are sampled, each read repeatedly.
+			// Min and max are taken from the real parts of (largeur-1)*(hauteur-1)*(profondeur-1)
+			// elements, starting at element 1; the pointer moves at each element.
 			double* courant=valEntree+2;
 			for(int x=1;x<largeur;x++)
 			{
@@ -1116,9 +1115,9 @@ namespace DImagerie
 						{
 							min=*courant;
 						}
+						courant+=2;
 					}
 				}
-				courant+=2;
 			}
 			double ecart=max-min;
 			sbyte* destination=(sbyte*)images3D.imageOriginal;
@@ -1182,8 +1181,8 @@ namespace DImagerie
 						double imag=valSortie[2*ind+1];
 						double norme=Math.Sqrt(imag*imag+reel*reel);
 						module[ind]=norme;
-						// Same acos-based phase as in the synthesis: range [0, π], NaN where the
-						// magnitude is zero.
+						// Phase taken as acos(real/|z|): range [0, π], NaN where the magnitude
+						// is zero.
 						Module1.tempPhase[ind]=Math.Acos(reel/norme);
 					}
 				}

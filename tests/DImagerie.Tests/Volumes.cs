@@ -34,6 +34,17 @@ static unsafe class Volumes
         return (void*)((Func<object, IntPtr>)lecture.CreateDelegate(typeof(Func<object, IntPtr>)))(objet);
     }
 
+    // Méthode ou champ géré privé, comme le programme les joint.
+    public static object Appeler(object objet, string nom, params object[] arguments)
+    {
+        return objet.GetType().GetMethod(nom, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(objet, arguments);
+    }
+
+    public static void Fixer(object objet, string nom, object valeur)
+    {
+        objet.GetType().GetField(nom, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(objet, valeur);
+    }
+
     public static sbyte* Nom(string chemin)
     {
         return (sbyte*)Marshal.StringToHGlobalAnsi(chemin);
