@@ -163,7 +163,7 @@ namespace DImagerie
 		// Fenêtre de choix des caractéristiques et des paramètres de la classification ; vrai sur Ok.
 		private unsafe bool ChoixParametreCaracteristqueForm1()
 		{
-			Form dialogue=Dialogue("Classification",560,400);
+			Form dialogue=Dialogue("Classification",600,400);
 			Module1.free(CaracteristiqueChoose);
 			CaracteristiqueChoose=(bool*)Module1.malloc(13);
 			EventHandler choix=new System.EventHandler(this.Choix_Caracteristique_Click);
@@ -187,12 +187,12 @@ namespace DImagerie
 			trackBarTailleRegion.Scroll+=region;
 			textBoxTailleRegion=Placer(new TextBox(),TailleRegion,190,20,50,20,null);
 
-			ComposanteConnexe=Placer(new GroupBox(),dialogue,280,10,270,140,"Composantes connexes");
+			ComposanteConnexe=Placer(new GroupBox(),dialogue,280,10,310,140,"Composantes connexes");
 			CheckBox[] connexes={Quantite=new CheckBox(),CompaciteMoyenne=new CheckBox(),CompaciteVariance=new CheckBox(),VolumeMoyen=new CheckBox()};
 			string[] nomsConnexes={"Quantité","Compacité moyenne","Compacité variance","Volume moyen"};
 			for(int i=0;i<4;i++)
 			{
-				Placer(connexes[i],ComposanteConnexe,10+130*(i%2),20+22*(i/2),128,20,nomsConnexes[i]).Click+=choix;
+				Placer(connexes[i],ComposanteConnexe,10+150*(i%2),20+22*(i/2),148,20,nomsConnexes[i]).Click+=choix;
 			}
 			TailleRegion1=Placer(new GroupBox(),ComposanteConnexe,5,68,260,65,"Taille de la région");
 			trackBarTailleRegion1=Placer(new TrackBar(),TailleRegion1,5,15,190,45,null);
