@@ -96,14 +96,13 @@ internal static unsafe partial class Module1
         int pas = axe == 0 ? 1 : axe == 1 ? w->largeur : w->largeur * w->hauteur;
         float* bas = (float*)w->filtre, haut = (float*)w->filtreHaut;
         float[] ligne = new float[longueur];
-        for (int c = 0; c < nz; c++)
+        // Un début de ligne par point de la face où la coordonnée de l'axe vaut 0.
+        for (int c = 0; c < (axe == 2 ? 1 : nz); c++)
         {
-            for (int b = 0; b < ny; b++)
+            for (int b = 0; b < (axe == 1 ? 1 : ny); b++)
             {
-                for (int a = 0; a < nx; a++)
+                for (int a = 0; a < (axe == 0 ? 1 : nx); a++)
                 {
-                    int[] position = { a, b, c };
-                    if (position[axe] != 0) continue;
                     float* debut = w->coefficients + ((z0 + c) * w->hauteur + y0 + b) * w->largeur + x0 + a;
                     for (int i = 0; i < longueur; i++)
                     {

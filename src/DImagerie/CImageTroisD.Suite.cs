@@ -521,9 +521,11 @@ namespace DImagerie
                 for (int k = 0; k < n; k++)
                 {
                     int meilleure = 0;
+                    double plusProche = Distance(donnees, k, centres, 0, dim);
                     for (int c = 1; c < nbClasses; c++)
                     {
-                        if (Distance(donnees, k, centres, c, dim) < Distance(donnees, k, centres, meilleure, dim)) meilleure = c;
+                        double distance = Distance(donnees, k, centres, c, dim);
+                        if (distance < plusProche) { plusProche = distance; meilleure = c; }
                     }
                     change |= iteration == 0 || meilleure != classe[k];
                     classe[k] = meilleure;

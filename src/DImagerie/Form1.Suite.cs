@@ -257,9 +257,12 @@ namespace DImagerie
 			foreach(XmlElement region in document.DocumentElement.GetElementsByTagName("region"))
 			{
 				byte niveau=byte.Parse(region.GetAttribute("niveau"));
-				for(int z=Math.Max(0,int.Parse(region.GetAttribute("zmin")));z<=Math.Min(profondeur-1,int.Parse(region.GetAttribute("zmax")));z++)
-					for(int y=Math.Max(0,int.Parse(region.GetAttribute("ymin")));y<=Math.Min(hauteur-1,int.Parse(region.GetAttribute("ymax")));y++)
-						for(int x=Math.Max(0,int.Parse(region.GetAttribute("xmin")));x<=Math.Min(largeur-1,int.Parse(region.GetAttribute("xmax")));x++)
+				int xmin=Math.Max(0,int.Parse(region.GetAttribute("xmin"))), xmax=Math.Min(largeur-1,int.Parse(region.GetAttribute("xmax")));
+				int ymin=Math.Max(0,int.Parse(region.GetAttribute("ymin"))), ymax=Math.Min(hauteur-1,int.Parse(region.GetAttribute("ymax")));
+				int zmin=Math.Max(0,int.Parse(region.GetAttribute("zmin"))), zmax=Math.Min(profondeur-1,int.Parse(region.GetAttribute("zmax")));
+				for(int z=zmin;z<=zmax;z++)
+					for(int y=ymin;y<=ymax;y++)
+						for(int x=xmin;x<=xmax;x++)
 							images3D.imageSegmente[(z*hauteur+y)*largeur+x]=niveau;
 			}
 			ChoixAffichage=4;
