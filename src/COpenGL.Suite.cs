@@ -49,6 +49,14 @@ internal unsafe partial class COpenGL
         Focus();
     }
 
+    // Les flèches déplacent le cube : la vue les reçoit au lieu que la boîte à outils s'en serve
+    // pour passer le focus à un autre contrôle.
+    protected override bool IsInputKey(Keys keyData)
+    {
+        Keys touche = keyData & Keys.KeyCode;
+        return touche == Keys.Left || touche == Keys.Right || touche == Keys.Up || touche == Keys.Down || base.IsInputKey(keyData);
+    }
+
     // Format de pixel double tampon RGBA avec profondeur, puis contexte GL rendu courant.
     public void MySetPixelFormat(DeviceContext* hdc)
     {

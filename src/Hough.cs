@@ -15,7 +15,7 @@ public unsafe struct Hough
 
 internal static unsafe partial class Module1
 {
-    public const int HOUGH_PAS = 5, HOUGH_THETA = 180 / HOUGH_PAS, HOUGH_PHI = 90 / HOUGH_PAS + 1, HOUGH_PLANS = 5;
+    public const int HOUGH_PAS = 5, HOUGH_THETA = 180 / HOUGH_PAS, HOUGH_PHI = 180 / HOUGH_PAS, HOUGH_PLANS = 5;
 
     private static int HoughDistanceMax(Hough* h)
     {
@@ -35,8 +35,9 @@ internal static unsafe partial class Module1
     }
 
     // Hough::calculer : remplit l'accumulateur et écrit les plans les plus votés sur la sortie
-    // standard (angles en degrés, distance en voxels, votes). Theta couvre [0, 180[ et rho peut
-    // être négatif, si bien que chaque plan n'a qu'une case (une seule pour phi = 0).
+    // standard (angles en degrés, distance en voxels, votes). Theta couvre [0, 180[, phi [0, 180[
+    // et rho peut être négatif : la normale, prise au signe près, a y > 0, ou y = 0 et x > 0, ou
+    // suit z ; si bien que chaque plan n'a qu'une case (une seule pour phi = 0).
     public static void bmd(Hough* h)
     {
         int dmax = HoughDistanceMax(h), nbRho = 2 * dmax + 1;

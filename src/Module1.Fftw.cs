@@ -19,8 +19,15 @@ internal static unsafe partial class Module1
         free(memoire);
     }
 
-    [DllImport(FFTW)]
-    public static extern fftw_plan_s* fftw_plan_dft_3d(int n0, int n1, int n2, FftwComplex* entree, FftwComplex* sortie, int signe, uint options);
+    // Les appelants donnent les tailles dans l'ordre (largeur, hauteur, profondeur) ; libfftw3 les
+    // prend de l'axe le plus lent au plus rapide, et les volumes rangent x le plus vite.
+    public static fftw_plan_s* fftw_plan_dft_3d(int largeur, int hauteur, int profondeur, FftwComplex* entree, FftwComplex* sortie, int signe, uint options)
+    {
+        return planDft3d(profondeur, hauteur, largeur, entree, sortie, signe, options);
+    }
+
+    [DllImport(FFTW, EntryPoint = "fftw_plan_dft_3d")]
+    private static extern fftw_plan_s* planDft3d(int n0, int n1, int n2, FftwComplex* entree, FftwComplex* sortie, int signe, uint options);
 
     [DllImport(FFTW)]
     public static extern void fftw_execute(fftw_plan_s* plan);

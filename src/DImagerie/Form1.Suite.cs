@@ -93,10 +93,16 @@ namespace DImagerie
 			taille.Maximum=31;
 			taille.Value=images3D.ParamDimNiblack>=3 ? images3D.ParamDimNiblack : 5;
 			Placer(new Label(),dialogue,10,42,130,20,"Coefficient k");
-			TextBox k=Placer(new TextBox(),dialogue,150,40,90,20,Convert.ToString(images3D.ParamK,System.Globalization.CultureInfo.InvariantCulture));
+			// Une boîte à décimales : une saisie vide ou fausse garde la valeur précédente.
+			NumericUpDown k=Placer(new NumericUpDown(),dialogue,150,40,90,20,null);
+			k.DecimalPlaces=2;
+			k.Increment=0.05m;
+			k.Minimum=-10;
+			k.Maximum=10;
+			k.Value=Math.Max(k.Minimum,Math.Min(k.Maximum,(decimal)images3D.ParamK));
 			if(dialogue.ShowDialog()==DialogResult.OK)
 			{
-				images3D.BinarisationNiblack((int)taille.Value,float.Parse(k.Text.Replace(',','.'),System.Globalization.CultureInfo.InvariantCulture));
+				images3D.BinarisationNiblack((int)taille.Value,(float)k.Value);
 			}
 			dialogue.Dispose();
 		}

@@ -622,6 +622,8 @@ namespace DImagerie
 				radioTrackBall.Checked=false;
 				radioFree.Checked=false;
 				checkRepere.Checked=false;
+				// Ends the cube mode, whose timer and window read the volume released below.
+				checkBox1.Checked=false;
 				BoxCommande.Enabled=false;
 				pictureBox1.Image=null;
 
@@ -908,17 +910,19 @@ namespace DImagerie
 				{
 					if(fenetreOpenGL!=null) 
 					{				
-						// When a view already exists, it is given the new volume's texture instead
-						// of being recreated; otherwise a view is created once and added to the
-						// panel.
-						fenetreOpenGL.setTextureZ(images3D.getTabZ(trackBarZ.Value),trackBarZ.Value);
+						// When a view already exists, it is released as Fermer does (sliders back
+						// to 0, no axes, no cube), since it holds the previous volume and its mesh;
+						// a view is then created for the volume and added to the panel.
+						trackBarX.Value=0;
+						trackBarY.Value=0;
+						trackBarZ.Value=0;
+						checkRepere.Checked=false;
+						checkBox1.Checked=false;
+						fenetreOpenGL.ReleaseResources();
 					}
-					else
-					{
-						fenetreOpenGL=new COpenGL (this,400,400,10,10,images3D,chemin);
-						splitContainer2.Panel1.Controls.Add(fenetreOpenGL);
-						fenetreOpenGL.Draw();
-					}
+					fenetreOpenGL=new COpenGL (this,400,400,10,10,images3D,chemin);
+					splitContainer2.Panel1.Controls.Add(fenetreOpenGL);
+					fenetreOpenGL.Draw();
 				}
 				// Runs whenever the dialog returned OK and a volume is there (the new one, or the
 				// previous one when no reader matched).
@@ -955,6 +959,7 @@ namespace DImagerie
 				radioTrackBall.Checked=false;
 				radioFree.Checked=false;
 				checkRepere.Checked=false;
+				checkBox1.Checked=false;
 				BoxCommande.Enabled=false;
 				pictureBox1.Image=null;
 
@@ -971,6 +976,7 @@ namespace DImagerie
 				images3D=new CImageTroisD();
 				images3D.OuvertureAtys(ConvertStringChar(nomFichier.FileName),progressBar1);
 				
+				chemin=System.IO.Path.GetDirectoryName(nomFichier.FileName)+System.IO.Path.DirectorySeparatorChar;
 				images3D.setChemin(chemin);
 				images3D.AllouerTexture();
 				ChoixAffichage=0;

@@ -8,7 +8,7 @@ using Xunit;
 
 public unsafe class ClassificationTests
 {
-    static T Champ<T>(Form1 fenetre, string nom)
+    internal static T Champ<T>(Form1 fenetre, string nom)
     {
         return (T)typeof(Form1).GetField(nom, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre);
     }

@@ -37,6 +37,14 @@ public unsafe class CubeTests
             Assert.True(volume.caracterisation->valeurs[Cvecto.CONTRASTE] > 0);
             Assert.Equal(7 * 2 + 1, volume.nbEnergiesWavelet);
             Assert.NotEqual(0, volume.caracterisation->valeurs[Cvecto.ROSE]);
+            // Une flèche reste à la vue au lieu de passer le focus ; tenue, elle pousse le cube de
+            // 10 voxels vers la gauche (80 pas de 1/8), et Entrée n'y trouve plus qu'un objet.
+            Message fleche = Message.Create(vue.Handle, 0x0100, (IntPtr)Keys.Left, IntPtr.Zero);
+            Assert.False(vue.PreProcessMessage(ref fleche));
+            CameraTests.Tenir("Left", () => { for (int i = 0; i < 80; i++) vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Left)); });
+            CameraTests.Tenir("Return", () => vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Return)));
+            Volumes.Appeler(fenetre, "timer1_Tick", null, EventArgs.Empty);
+            Assert.Contains("Quantité : 1\n", ((Label)typeof(FormOpengl).GetField("valeurs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fogl)).Text);
             ((CheckBox)typeof(Form1).GetField("checkBox1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre)).Checked = false;
             Assert.True(fogl.IsDisposed);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DImagerie;
 using Xunit;
@@ -52,12 +53,10 @@ public unsafe class LecteursTests
         VerifierVolume(volume, 5, 4, 3);
     }
 
-    [Fact]
-    public void AtysFiltreRedresseEtTourneChaqueCoupe()
+    // 8 lignes de 18 échantillons RF par coupe, 2 coupes : amplitude 1000 à droite de la ligne 4,
+    // 0 ailleurs.
+    static string EcrireAtys(string fichier)
     {
-        // 8 lignes de 18 échantillons RF par coupe, 2 coupes : amplitude 1000 à droite de la
-        // ligne 4, 0 ailleurs.
-        string fichier = Path.Combine(Volumes.Dossier(), "v.atys");
         using (BinaryWriter ecrivain = new BinaryWriter(File.Create(fichier)))
         {
             byte[] param = new byte[48];
@@ -73,13 +72,70 @@ public unsafe class LecteursTests
                     for (int i = 0; i < 18; i++)
                         ecrivain.Write((short)(ligne >= 4 ? 1000 * Math.Round(Math.Sin(Math.PI / 2 * i)) : 0));
         }
+        return fichier;
+    }
+
+    [Fact]
+    public void AtysFiltreRedresseEtTourneChaqueCoupe()
+    {
         CImageTroisD volume = new CImageTroisD();
-        volume.OuvertureAtys(Volumes.Nom(fichier), new ProgressBar());
+        volume.OuvertureAtys(Volumes.Nom(EcrireAtys(Path.Combine(Volumes.Dossier(), "v.atys"))), new ProgressBar());
         Assert.Equal(new[] { 8, 8, 2 }, new[] { volume.largeur, volume.hauteur, volume.profondeur });
         Assert.Equal("DUPONT", new string(volume.getInfoAtys()));
         // Rotation : la ligne brute k devient la colonne 7 - k.
         Assert.Equal(0, volume.getVoxelImage(7, 3, 1));
         Assert.True(volume.getVoxelImage(0, 3, 1) > 100);
+    }
+
+    // Répond au dialogue d'ouverture de mono : type de fichier (indice du filtre, 0 sans filtre),
+    // chemin tapé, Ouvrir.
+    static void Repondre(string fichier, int type)
+    {
+        Timer reponse = new Timer { Interval = 50 };
+        reponse.Tick += (s, e) =>
+        {
+            Form dialogue = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+            if (dialogue == null) return;
+            reponse.Stop();
+            ComboBox[] listes = dialogue.Controls.Cast<Control>().Where(c => c.GetType() == typeof(ComboBox)).Cast<ComboBox>().ToArray();
+            if (type > 0) listes[0].SelectedIndex = type - 1;
+            listes[1].Text = fichier;
+            ((Button)dialogue.AcceptButton).PerformClick();
+        };
+        reponse.Start();
+    }
+
+    [Fact]
+    public void OuvrirParDessusRepartDeZeroEtAtysLitSonDossier()
+    {
+        string dossier = Volumes.Dossier();
+        string config = Path.Combine(dossier, CImageTroisD.FICHIER_CONFIG);
+        File.WriteAllText(config, File.ReadAllText(config).Replace("K=0.2", "K=0.7"));
+        using (Form1 fenetre = new Form1())
+        {
+            fenetre.Show();
+            // Atys en premier volume : la configuration vient de son dossier.
+            Repondre(EcrireAtys(Path.Combine(dossier, "v.atys")), 0);
+            Volumes.Appeler(fenetre, "menuItemOuvrirAtys_Click", null, EventArgs.Empty);
+            CImageTroisD atys = ClassificationTests.Champ<CImageTroisD>(fenetre, "images3D");
+            atys.LireConfig();
+            Assert.Equal(0.7, atys.ParamK);
+            // Un volume de 16 coupes, la coupe Z à 12 et le cube, puis un de 4 par-dessus :
+            // curseurs à 0, plus de cube et une vue faite pour le nouveau volume.
+            Repondre(Volumes.Ecrire(Path.Combine(dossier, "grand.ham"), 16, 16, 16, Valeur), 2);
+            Volumes.Appeler(fenetre, "menuItemOuvrir_Click", null, EventArgs.Empty);
+            TrackBar coupeZ = ClassificationTests.Champ<TrackBar>(fenetre, "trackBarZ");
+            coupeZ.Value = 12;
+            Volumes.Appeler(fenetre, "menuItemCube_Click", null, EventArgs.Empty);
+            Repondre(Volumes.Ecrire(Path.Combine(dossier, "petit.ham"), 8, 8, 4, Valeur), 2);
+            Volumes.Appeler(fenetre, "menuItemOuvrir_Click", null, EventArgs.Empty);
+            CImageTroisD petit = ClassificationTests.Champ<CImageTroisD>(fenetre, "images3D");
+            Assert.Equal(new[] { 8, 8, 4 }, new[] { petit.largeur, petit.hauteur, petit.profondeur });
+            Assert.Equal(0, coupeZ.Value);
+            Assert.Null(ClassificationTests.Champ<FormOpengl>(fenetre, "fogl"));
+            COpenGL vue = ClassificationTests.Champ<COpenGL>(fenetre, "fenetreOpenGL");
+            Assert.Same(petit, typeof(COpenGL).GetField("image3D", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(vue));
+        }
     }
 
     [Fact]

@@ -10,25 +10,26 @@ public unsafe class TraitementTests
     [Fact]
     public void LaFftCentreLeSpectreEtMontreLesFrequencesDuVolume()
     {
-        // 4 périodes selon x, 7 selon y sur 16 voxels.
-        CImageTroisD volume = Volumes.Ouvrir(16, 16, 16, (x, y, z) =>
-            (byte)(128 + 60 * Math.Cos(2 * Math.PI * 4 * x / 16) + 30 * Math.Cos(2 * Math.PI * 7 * y / 16)));
+        // Volume non cubique : 8 périodes selon x sur 32 voxels, 5 selon y sur 16.
+        CImageTroisD volume = Volumes.Ouvrir(32, 16, 8, (x, y, z) =>
+            (byte)(128 + 60 * Math.Cos(2 * Math.PI * 8 * x / 32) + 30 * Math.Cos(2 * Math.PI * 5 * y / 16)));
         volume.FastFourierTransform();
-        Assert.Equal(255, volume.imageFFT[Indice(volume, 8 + 4, 8, 8)]);
-        Assert.Equal(255, volume.imageFFT[Indice(volume, 8 - 4, 8, 8)]);
-        Assert.Equal(255, volume.imageFFT[Indice(volume, 8, 8 + 7, 8)]);
-        Assert.Equal(0, volume.imageFFT[Indice(volume, 8 + 2, 8 + 3, 8 + 1)]);
+        Assert.Equal(255, volume.imageFFT[Indice(volume, 16 + 8, 8, 4)]);
+        Assert.Equal(255, volume.imageFFT[Indice(volume, 16 - 8, 8, 4)]);
+        Assert.Equal(255, volume.imageFFT[Indice(volume, 16, 8 + 5, 4)]);
+        Assert.Equal(0, volume.imageFFT[Indice(volume, 16 + 2, 8 + 3, 4 + 1)]);
     }
 
     [Fact]
-    public void LAutocorrelationCulmineAuCentreEtALaPeriode()
+    public void LAutocorrelationCulmineAuCentreEtSuitLaFormeDuPave()
     {
-        CImageTroisD volume = Volumes.Ouvrir(16, 16, 16, (x, y, z) => (byte)(x % 4 == 0 ? 200 : 20));
+        // Volume non cubique, un pavé clair de 8 × 4 × 2 : le pic au centre, plus large selon x.
+        CImageTroisD volume = Volumes.Ouvrir(32, 16, 8, (x, y, z) => (byte)(x >= 4 && x < 12 && y >= 2 && y < 6 && z >= 1 && z < 3 ? 200 : 0));
         volume.Autocorrelation();
         byte* a = volume.imageAutocorrelation;
-        Assert.Equal(255, a[Indice(volume, 8, 8, 8)]);
-        Assert.True(a[Indice(volume, 12, 8, 8)] > a[Indice(volume, 10, 8, 8)]);
-        Assert.True(a[Indice(volume, 4, 8, 8)] > a[Indice(volume, 6, 8, 8)]);
+        Assert.Equal(255, a[Indice(volume, 16, 8, 4)]);
+        Assert.True(a[Indice(volume, 16 + 5, 8, 4)] > a[Indice(volume, 16, 8 + 5, 4)]);
+        Assert.True(a[Indice(volume, 16 - 5, 8, 4)] > a[Indice(volume, 16, 8 - 5, 4)]);
     }
 
     [Fact]
@@ -55,7 +56,8 @@ public unsafe class TraitementTests
     [Fact]
     public void HoughTrouveLePlanClair()
     {
-        CImageTroisD volume = Volumes.Ouvrir(16, 16, 16, (x, y, z) => (byte)(x == 5 ? 255 : 10));
+        // Plan z = y + 4 : sa normale a y et z de signes opposés.
+        CImageTroisD volume = Volumes.Ouvrir(16, 16, 16, (x, y, z) => (byte)(z == y + 4 ? 255 : 10));
         StringWriter sortie = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(sortie);
@@ -67,7 +69,7 @@ public unsafe class TraitementTests
         {
             Console.SetOut(console);
         }
-        Assert.Equal("theta=0 phi=90 distance=5 votes=256", sortie.ToString().Split('\n')[1].Trim());
+        Assert.Equal("theta=90 phi=135 distance=-3 votes=192", sortie.ToString().Split('\n')[1].Trim());
     }
 
     [Fact]

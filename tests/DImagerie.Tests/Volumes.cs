@@ -50,10 +50,8 @@ static unsafe class Volumes
         return (sbyte*)Marshal.StringToHGlobalAnsi(chemin);
     }
 
-    public static CImageTroisD Ouvrir(int l, int h, int p, Func<int, int, int, byte> voxel, string dossier = null)
+    public static string Ecrire(string fichier, int l, int h, int p, Func<int, int, int, byte> voxel)
     {
-        dossier = dossier ?? Dossier();
-        string fichier = Path.Combine(dossier, "volume.ham");
         using (BinaryWriter ecrivain = new BinaryWriter(File.Create(fichier)))
         {
             ecrivain.Write(l); ecrivain.Write(h); ecrivain.Write(p);
@@ -62,6 +60,13 @@ static unsafe class Volumes
                     for (int x = 0; x < l; x++)
                         ecrivain.Write(voxel(x, y, z));
         }
+        return fichier;
+    }
+
+    public static CImageTroisD Ouvrir(int l, int h, int p, Func<int, int, int, byte> voxel, string dossier = null)
+    {
+        dossier = dossier ?? Dossier();
+        string fichier = Ecrire(Path.Combine(dossier, "volume.ham"), l, h, p, voxel);
         CImageTroisD volume = new CImageTroisD();
         volume.LireFichierTelbenor(Nom(fichier), new ProgressBar());
         volume.setChemin(dossier + Path.DirectorySeparatorChar);
