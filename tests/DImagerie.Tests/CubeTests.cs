@@ -30,7 +30,8 @@ public unsafe class CubeTests
             CameraTests.Tenir("Return", () => vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Return)));
             Volumes.Appeler(fenetre, "timer1_Tick", null, EventArgs.Empty);
             FormOpengl fogl = (FormOpengl)typeof(Form1).GetField("fogl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre);
-            string valeurs = ((Label)typeof(FormOpengl).GetField("valeurs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fogl)).Text;
+            Label etiquette = (Label)typeof(FormOpengl).GetField("valeurs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fogl);
+            string valeurs = etiquette.Text;
             Assert.Contains("Quantité : 2\n", valeurs);
             Assert.Contains("Volume moyen : 17.5\n", valeurs);
             Assert.Equal(Math.PI / 6, volume.caracterisation->valeurs[Cvecto.QUANTITE + 1], 4);
@@ -44,7 +45,7 @@ public unsafe class CubeTests
             CameraTests.Tenir("Left", () => { for (int i = 0; i < 80; i++) vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Left)); });
             CameraTests.Tenir("Return", () => vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Return)));
             Volumes.Appeler(fenetre, "timer1_Tick", null, EventArgs.Empty);
-            Assert.Contains("Quantité : 1\n", ((Label)typeof(FormOpengl).GetField("valeurs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fogl)).Text);
+            Assert.Contains("Quantité : 1\n", etiquette.Text);
             ((CheckBox)typeof(Form1).GetField("checkBox1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre)).Checked = false;
             Assert.True(fogl.IsDisposed);
         }
