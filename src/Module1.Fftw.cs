@@ -5,7 +5,8 @@ internal static unsafe partial class Module1
 {
     private const string FFTW = "libfftw3.so.3";
 
-    // Phase de l'image mémorisée par la synthèse de Fourier, et 0 tant qu'elle n'est pas prise.
+    // Phase de l'image mémorisée par la synthèse de Fourier, et son nombre d'éléments (0 tant
+    // qu'elle n'est pas prise).
     public static double* tempPhase;
     public static int nonPhase;
 

@@ -1150,7 +1150,7 @@ namespace DImagerie
                 int* ancienneRose = this.rose;
                 if (ancienneRose != null)
                 {
-                    Module1.delete(ancienneRose);
+                    Module1.free(ancienneRose);
                 }
                 this.rose = (int*)Module1.malloc(259200U);
 
@@ -1172,7 +1172,7 @@ namespace DImagerie
                 double* ancienModule = this.tempModule;
                 if (ancienModule != null)
                 {
-                    Module1.delete(ancienModule);
+                    Module1.free(ancienModule);
                 }
                 this.tempModule = (double*)Module1.malloc(dimMotif << 3);
                 int* ancienTabdir = this.tabdir;
@@ -1270,7 +1270,7 @@ namespace DImagerie
                     int *ancienneRose = this.rose;
                     if (ancienneRose != null)
                     {
-                        Module1.delete(ancienneRose);
+                        Module1.free(ancienneRose);
                     }
                     this.rose = (int *)Module1.malloc(259200U);
                     
@@ -1293,7 +1293,7 @@ namespace DImagerie
                     double *ancienModule = this.tempModule;
                     if (ancienModule != null)
                     {
-                        Module1.delete((void *)ancienModule);
+                        Module1.free((void *)ancienModule);
                     }
                     this.tempModule = (double *)Module1.malloc(dimMotif << 3);
                     int *ancienTabdir = this.tabdir;
@@ -1345,6 +1345,9 @@ namespace DImagerie
             
             double* tabModule = (double*)Module1.malloc(num1 * 8U);
             double* tabPhase = (double*)Module1.malloc(num1 * 8U);
+            /* les volumes d'un spectre précédent sont rendus */
+            Module1.free(this.imageFFT);
+            Module1.free(this.imagePhase);
             this.imageFFT = (byte *)Module1.malloc(num1);
             this.imagePhase = (byte *)Module1.malloc(num1);
             uint num2 = num1 * 16U;
@@ -1805,7 +1808,8 @@ namespace DImagerie
             /* Calcul de la dimension minimale */
             if (dimLarg < dimHaut) minDim = dimLarg; else minDim = dimHaut;
             if (minDim >= dimProf) minDim = dimProf;
-            minDim = minDim / 2 + 1;
+            /* rayon l < minDim : dim / 2 +- l reste dans [0, dim - 1], dim pair ou impair */
+            minDim = (minDim + 1) / 2;
             centre = minDim / 10;
 
             theta = 0;
@@ -1864,10 +1868,14 @@ namespace DImagerie
             /* Calcul de la dimension minimale */
             if (dimLarg < dimHaut) minDim = dimLarg; else minDim = dimHaut;
             if (minDim >= dimProf) minDim = dimProf;
-            minDim = minDim / 2 + 1;
+            /* rayon l < minDim : dim / 2 +- l reste dans [0, dim - 1], dim pair ou impair */
+            minDim = (minDim + 1) / 2;
             centre = minDim / 10;
 
+            /* la rose et les directions d'un appel précédent sont rendues */
+            Module1.free(rose);
             rose = (int *)Module1.malloc(259200U);
+            Module1.free(direction);
             direction = (Val2 *)Module1.malloc(104U);
             initDirection();
             theta = 0;
@@ -2174,7 +2182,7 @@ namespace DImagerie
             *(int*)((int)this.direction + 60) = 45;
             *(int*)((int)this.direction + 64) = 180;
             *(int*)((int)this.direction + 68) = 45;
-            *(int*)((int)this.direction + 72) = 222;
+            *(int*)((int)this.direction + 72) = 225;
             *(int*)((int)this.direction + 76) = 45;
             *(int*)((int)this.direction + 80) = 270;
             *(int*)((int)this.direction + 84) = 45;
@@ -2332,7 +2340,7 @@ namespace DImagerie
                             {
                                 for (vz = z - demi; vz <= z + demi; vz++)
                                 {
-                                    if (vx >= 0 && vy >= 0 && vz >= 0 && vx < largeur && vy < hauteur && vz < profondeur && vx != x && vy != y && vz != z)
+                                    if (vx >= 0 && vy >= 0 && vz >= 0 && vx < largeur && vy < hauteur && vz < profondeur && (vx != x || vy != y || vz != z))
                                     {
                                         somme = *(byte*)((int)image + (hauteur * vz + vy) * largeur + vx) + somme;
                                         nb = nb + 1;
@@ -2352,7 +2360,7 @@ namespace DImagerie
                             {
                                 for (vz = z - demi; vz <= z + demi; vz++)
                                 {
-                                    if (vx > 0 && vy > 0 && vz > 0 && vx < largeur && vy < hauteur && vz < profondeur && vx != x && vy != y && vz != z)
+                                    if (vx >= 0 && vy >= 0 && vz >= 0 && vx < largeur && vy < hauteur && vz < profondeur && (vx != x || vy != y || vz != z))
                                     {
                                         diff = *(byte*)((int)image + (hauteur * vz + vy) * largeur + vx) - somme;
                                         ecart = diff * diff + ecart;
@@ -2634,6 +2642,12 @@ namespace DImagerie
             int k;
             int pas = 255 / nbBinarisation;
             int seuil = 0;
+            /* les composantes d'une préparation précédente sont rendues */
+            for (k = 0; compCCMulti != null && k < nbResolutionCC; k++)
+            {
+                Module1.bbr((ComposanteConnexe*)*(int*)((int)compCCMulti + k * 4), 1U);
+            }
+            Module1.free(compCCMulti);
             nbResolutionCC = nbBinarisation;
             compCCMulti = (ComposanteConnexe**)Module1.malloc((uint)(nbBinarisation << 2));
             k = 0;
@@ -3045,8 +3059,11 @@ namespace DImagerie
         {
             System.Drawing.Bitmap picture;
             int height;
-            System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            picture = new System.Drawing.Bitmap(System.Drawing.Image.FromStream(file));
+            using (System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (System.Drawing.Image lue = System.Drawing.Image.FromStream(file))
+            {
+                picture = new System.Drawing.Bitmap(lue);
+            }
             if (largeur == 0)
             {
                 largeur = picture.Width;
@@ -3074,7 +3091,6 @@ namespace DImagerie
             {
                 CalculNdg(picture);
             }
-            file.Dispose();
             picture.Dispose();
         }
         unsafe private void CalculNdg(System.Drawing.Bitmap picture)

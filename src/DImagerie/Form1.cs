@@ -624,6 +624,8 @@ namespace DImagerie
 				checkRepere.Checked=false;
 				// Ends the cube mode, whose timer and window read the volume released below.
 				checkBox1.Checked=false;
+				// The mesh goes with the view, and so does its toggle.
+				checkBoxMaillage.Visible=false;
 				BoxCommande.Enabled=false;
 				pictureBox1.Image=null;
 
@@ -960,6 +962,7 @@ namespace DImagerie
 				radioFree.Checked=false;
 				checkRepere.Checked=false;
 				checkBox1.Checked=false;
+				checkBoxMaillage.Visible=false;
 				BoxCommande.Enabled=false;
 				pictureBox1.Image=null;
 
@@ -1020,6 +1023,13 @@ namespace DImagerie
 		// Croissance de région à partir du point cliqué sur l'aperçu de la coupe.
 		private unsafe void pictureBox1_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
+			// No volume (none opened, or closed since the menu armed the click): nothing grows,
+			// and the click is spent as the menu activation's one click.
+			if(images3D==null)
+			{
+				pictureBox1.MouseClick-=Bouge;
+				return;
+			}
 			// Converts preview pixel coordinates to voxel coordinates. For example, x = 128 on a
 			// 256-wide box over a 512-wide volume gives 256. The depth comes from the Z slider.
 			int x=e.X*images3D.largeur/pictureBox1.Width;
@@ -1045,11 +1055,14 @@ namespace DImagerie
 			int profondeur=img.profondeur;
 			uint taille=(uint)(profondeur*hauteur*largeur);
 			double* module=(double*)Module1.malloc(taille*8u);
-			// Phase storage is allocated only on the first call (nonPhase == 0); later calls reuse
-			// the buffer, so its size is fixed by the volume that was loaded at that time.
-			if(Module1.nonPhase==0)
+			// Phase storage is made again when no phase is kept (nonPhase == 0) or when the kept
+			// one has another element count (nonPhase holds it); a volume of the same count
+			// reuses it.
+			if(Module1.nonPhase!=(int)taille)
 			{
+				Module1.free(Module1.tempPhase);
 				Module1.tempPhase=(double*)Module1.malloc(taille*8u);
+				Module1.nonPhase=0;
 			}
 			// FFTW complex values are two doubles, 16 bytes each; the buffers are read as
 			// interleaved double arrays, so real is at 2*i and imaginary at 2*i+1.
@@ -1089,13 +1102,14 @@ namespace DImagerie
 					}
 				}
 			}
-			// From here on, calls skip the phase computation and reuse the stored phase.
-			Module1.nonPhase=1;
+			// From here on, calls on a volume of this element count skip the phase computation
+			// and reuse the stored phase.
+			Module1.nonPhase=(int)taille;
 			for(int i=0;i<(int)taille;i++)
 			{
 				// Rebuilds each coefficient from the current magnitude and the phase stored in
-				// Module1.tempPhase; once nonPhase is 1, a later call keeps the first image's
-				// phase and only the magnitude comes from the current image.
+				// Module1.tempPhase; once nonPhase is set, a later call on a volume of the same
+				// size keeps the first image's phase and only the magnitude comes from it.
 				valSortie[2*i]=Math.Cos(Module1.tempPhase[i])*module[i];
 				valSortie[2*i+1]=Math.Sin(Module1.tempPhase[i])*module[i];
 			}
@@ -1104,14 +1118,14 @@ namespace DImagerie
 			Module1.fftw_execute(planInverse);
 			double max=0d;
 			double min=1e+38;
-			// Min and max are taken from the real parts of (largeur-1)*(hauteur-1)*(profondeur-1)
-			// elements, starting at element 1; the pointer moves at each element.
-			double* courant=valEntree+2;
-			for(int x=1;x<largeur;x++)
+			// Min and max are taken from the real parts of all the elements; the pointer moves at
+			// each element.
+			double* courant=valEntree;
+			for(int x=0;x<largeur;x++)
 			{
-				for(int y=1;y<hauteur;y++)
+				for(int y=0;y<hauteur;y++)
 				{
-					for(int z=1;z<profondeur;z++)
+					for(int z=0;z<profondeur;z++)
 					{
 						if(*courant>max)
 						{
@@ -1160,9 +1174,10 @@ namespace DImagerie
 			int profondeur=img.profondeur;
 			uint taille=(uint)(profondeur*hauteur*largeur);
 			double* module=(double*)Module1.malloc(taille*8u);
-			// Phase buffer is allocated on every call and assigned to the shared
-			// Module1.tempPhase; only the phase is kept, and the magnitude buffer is freed at the
-			// end.
+			// Phase buffer is allocated on every call, in place of the previous one, and assigned
+			// to the shared Module1.tempPhase; only the phase is kept, and the magnitude buffer is
+			// freed at the end.
+			Module1.free(Module1.tempPhase);
 			Module1.tempPhase=(double*)Module1.malloc(taille*8u);
 			FftwComplex* entree=(FftwComplex*)Module1.fftw_malloc(taille*16u);
 			FftwComplex* sortie=(FftwComplex*)Module1.fftw_malloc(taille*16u);
@@ -1187,9 +1202,9 @@ namespace DImagerie
 						double imag=valSortie[2*ind+1];
 						double norme=Math.Sqrt(imag*imag+reel*reel);
 						module[ind]=norme;
-						// Phase taken as acos(real/|z|): range [0, π], NaN where the magnitude
-						// is zero.
-						Module1.tempPhase[ind]=Math.Acos(reel/norme);
+						// Phase taken as atan2(imaginary, real), in ]-π, π], as the synthesis
+						// takes it; it is 0 where |z| is 0.
+						Module1.tempPhase[ind]=Math.Atan2(imag,reel);
 					}
 				}
 			}
@@ -1266,6 +1281,7 @@ namespace DImagerie
 				correlationMeasure.Refresh();
 				change=false;
 			}
+			crayon.Dispose();
 		}
 
 		private void menuItem_Hough_Click(object sender, System.EventArgs e)
@@ -1492,6 +1508,7 @@ namespace DImagerie
             {
                 seuilvalue = trackBarSeuil.Value;
             }
+			myForm.Dispose();
 			return seuilvalue;
 		}
 

@@ -44,5 +44,10 @@ public unsafe class BinarisationTests
             for (int y = 0; y < 12; y++)
                 for (int x = 0; x < 12; x++)
                     Assert.Equal(Bloc(x, y, z) > 100 ? 255 : 0, volume.imageNiBlack[(z * 12 + y) * 12 + x]);
+        // Centre à 100, coins à 0, les 18 autres voisins à 200 : la moyenne est prise sur les 26
+        // voisins (138), pas sur les seuls coins (0), et le centre tombe sous le seuil.
+        CImageTroisD cube = Volumes.Ouvrir(3, 3, 3, (x, y, z) => (byte)(x == 1 && y == 1 && z == 1 ? 100 : (x != 1 && y != 1 && z != 1) ? 0 : 200));
+        cube.BinarisationNiblack(3, 0.2f);
+        Assert.Equal(0, cube.imageNiBlack[13]);
     }
 }

@@ -94,5 +94,11 @@ public unsafe class CubeTests
         Assert.InRange(tubes.DirMaxRose, 80, 90);
         Assert.Equal(tubes.DirMaxRose, tubes.caracterisation->valeurs[Cvecto.ROSE + 1]);
         Assert.Equal(255, tubes.valMaxRose);
+        // Un motif pair de 8³ tout noir, suivi de 255 : les rayons restent dans le motif, la rose
+        // est uniforme.
+        byte* motif = (byte*)Module1.malloc(8 * 8 * 8 + 8 * 8);
+        for (int i = 8 * 8 * 8; i < 8 * 8 * 8 + 8 * 8; i++) motif[i] = 255;
+        tubes.ComputeRose(motif, 8, 8, 8);
+        for (int i = 0; i < 180 * 360; i++) Assert.Equal(1, tubes.rose[i]);
     }
 }

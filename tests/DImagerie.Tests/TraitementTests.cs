@@ -41,15 +41,28 @@ public unsafe class TraitementTests
         voxels[5] = 0;
         voxels[9] = 255;
         CImageTroisD volume = Volumes.Ouvrir(8, 8, 8, (x, y, z) => voxels[(z * 8 + y) * 8 + x]);
+        // Puis un volume plus grand, ses extrêmes dans la dernière coupe : sa phase est prise de
+        // lui, et le min et le max de tous ses éléments.
+        byte[] grands = new byte[16 * 8 * 8];
+        for (int i = 0; i < grands.Length; i++) grands[i] = (byte)hasard.Next(20, 230);
+        grands[grands.Length - 2] = 0;
+        grands[grands.Length - 1] = 255;
+        CImageTroisD grand = Volumes.Ouvrir(16, 8, 8, (x, y, z) => grands[(z * 8 + y) * 16 + x]);
         using (Form1 fenetre = new Form1())
         {
             Volumes.Fixer(fenetre, "images3D", volume);
             Module1.nonPhase = 0;
             Volumes.Appeler(fenetre, "syntheseFourierTransform2");
+            Volumes.Fixer(fenetre, "images3D", grand);
+            Volumes.Appeler(fenetre, "syntheseFourierTransform2");
         }
         for (int i = 0; i < voxels.Length; i++)
         {
             Assert.InRange(volume.imageOriginal[i], voxels[i] - 1, voxels[i] + 1);
+        }
+        for (int i = 0; i < grands.Length; i++)
+        {
+            Assert.InRange(grand.imageOriginal[i], grands[i] - 1, grands[i] + 1);
         }
     }
 
