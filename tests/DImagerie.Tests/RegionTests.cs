@@ -30,7 +30,7 @@ public unsafe class RegionTests
     }
 
     [Fact]
-    public void LeClicDeLAperçuFaitCroitreLaRegionEtFermerEmporteSonMaillage()
+    public void LeClicDeLApercuFaitCroitreLaRegionEtFermerEmporteSonMaillage()
     {
         string dossier = Volumes.Dossier() + System.IO.Path.DirectorySeparatorChar;
         CImageTroisD volume = Volumes.Ouvrir(16, 16, 16, (x, y, z) => (byte)(x >= 4 && x < 8 && y >= 4 && y < 8 && z < 4 ? 200 : 50), dossier);
