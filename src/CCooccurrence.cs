@@ -35,7 +35,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::CCooccurrence(nbndg) : matrice vide.
-    public static CCooccurrence* axv(CCooccurrence* m, int nbndg)
+    public static CCooccurrence* construire(CCooccurrence* m, int nbndg)
     {
         m->nbndg = nbndg;
         m->matrice = (float*)malloc((uint)(nbndg * nbndg * 4));
@@ -46,9 +46,9 @@ internal static unsafe partial class Module1
 
     // CCooccurrence::CCooccurrence(tampon, dimX, dimY, dimZ, distX, distY, theta, phi, nbndg) :
     // matrice de la direction (theta, phi) sur tout le tampon.
-    public static CCooccurrence* axv(CCooccurrence* m, byte* tampon, int dimX, int dimY, int dimZ, int distance, int distance2, int theta, int phi, int nbndg)
+    public static CCooccurrence* construire(CCooccurrence* m, byte* tampon, int dimX, int dimY, int dimZ, int distance, int distance2, int theta, int phi, int nbndg)
     {
-        axv(m, nbndg);
+        construire(m, nbndg);
         int dx, dy, dz;
         VecteurDirection(theta, phi, distance, out dx, out dy, out dz);
         Compter(m, tampon, dimX, dimY, 0, 0, 0, dimX, dimY, dimZ, dx, dy, dz);
@@ -56,10 +56,10 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::CCooccurrence(image, fenX, fenY, fenZ, largeur, hauteur, profondeur, distance,
-    // theta, phi, nbndg) : fenêtre glissante sur le volume, remplie par ayd.
-    public static CCooccurrence* axv(CCooccurrence* m, byte* image, int fenX, int fenY, int fenZ, int largeur, int hauteur, int profondeur, int distance, int theta, int phi, int nbndg)
+    // theta, phi, nbndg) : fenêtre glissante sur le volume, remplie par CCooccurrence::remplir.
+    public static CCooccurrence* construire(CCooccurrence* m, byte* image, int fenX, int fenY, int fenZ, int largeur, int hauteur, int profondeur, int distance, int theta, int phi, int nbndg)
     {
-        axv(m, nbndg);
+        construire(m, nbndg);
         m->image = image;
         m->dimX = fenX;
         m->dimY = fenY;
@@ -95,7 +95,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::reset
-    public static void ayb(CCooccurrence* m)
+    public static void reset(CCooccurrence* m)
     {
         for (int i = 0; i < m->nbndg * m->nbndg; i++)
         {
@@ -105,7 +105,7 @@ internal static unsafe partial class Module1
 
     // CCooccurrence::remplir(x, y, z) : les 13 directions sur la fenêtre centrée au voxel,
     // coupée aux bords du volume.
-    public static void ayd(CCooccurrence* m, int x, int y, int z)
+    public static void remplir(CCooccurrence* m, int x, int y, int z)
     {
         int x0 = Math.Max(0, x - m->dimX / 2), y0 = Math.Max(0, y - m->dimY / 2), z0 = Math.Max(0, z - m->dimZ / 2);
         int x1 = Math.Min(m->largeur, x0 + m->dimX), y1 = Math.Min(m->hauteur, y0 + m->dimY), z1 = Math.Min(m->profondeur, z0 + m->dimZ);
@@ -118,7 +118,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::ajouter
-    public static void axy(CCooccurrence* m, CCooccurrence* autre)
+    public static void ajouter(CCooccurrence* m, CCooccurrence* autre)
     {
         for (int i = 0; i < m->nbndg * m->nbndg; i++)
         {
@@ -127,7 +127,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::moyenne
-    public static void aya(CCooccurrence* m, int nombre)
+    public static void moyenne(CCooccurrence* m, int nombre)
     {
         for (int i = 0; i < m->nbndg * m->nbndg; i++)
         {
@@ -141,7 +141,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::calculerCaracteristiques : mesures de Haralick de la matrice normalisée.
-    public static void azi(CCooccurrence* m)
+    public static void calculerCaracteristiques(CCooccurrence* m)
     {
         int n = m->nbndg;
         float* c = m->caracteristiques;
@@ -229,7 +229,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::getCaracteristiques : les 15 mesures dans les cases 0..14 du vecteur.
-    public static void azj(CCooccurrence* m, Cvecto* vecteur)
+    public static void getCaracteristiques(CCooccurrence* m, Cvecto* vecteur)
     {
         for (int k = 0; k < 15; k++)
         {
@@ -238,7 +238,7 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::~CCooccurrence
-    public static void axw(CCooccurrence* m)
+    public static void detruire(CCooccurrence* m)
     {
         free(m->matrice);
         free(m->caracteristiques);
@@ -247,9 +247,9 @@ internal static unsafe partial class Module1
     }
 
     // CCooccurrence::`scalar deleting destructor'
-    public static void bbs(CCooccurrence* m, uint options)
+    public static void supprimer(CCooccurrence* m, uint options)
     {
-        axw(m);
+        detruire(m);
         if ((options & 1) != 0)
         {
             delete(m);

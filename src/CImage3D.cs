@@ -14,7 +14,7 @@ public struct CImage3D
 internal static unsafe partial class Module1
 {
     // CImage3D::CImage3D(largeur, hauteur, profondeur)
-    public static CImage3D* bay(CImage3D* volume, int largeur, int hauteur, int profondeur)
+    public static CImage3D* construire(CImage3D* volume, int largeur, int hauteur, int profondeur)
     {
         volume->largeur = largeur;
         volume->profondeur = profondeur;
@@ -30,7 +30,7 @@ internal static unsafe partial class Module1
     }
 
     // CImage3D::~CImage3D
-    public static void bnw(CImage3D* volume)
+    public static void detruire(CImage3D* volume)
     {
         for (int z = 0; z < volume->profondeur; z++)
         {
@@ -42,19 +42,19 @@ internal static unsafe partial class Module1
     }
 
     // CImage3D::Plan::largeur
-    public static int cto(int plan)
+    public static int largeurPlan(int plan)
     {
         return *(int*)plan;
     }
 
     // CImage3D::Plan::hauteur
-    public static int ctp(int plan)
+    public static int hauteurPlan(int plan)
     {
         return *(int*)(plan + 4);
     }
 
     // CImage3D::Plan::donnees
-    public static byte* ctr(int plan)
+    public static byte* donneesPlan(int plan)
     {
         return (byte*)*(int*)(plan + 8);
     }

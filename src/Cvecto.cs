@@ -18,7 +18,7 @@ public unsafe struct Cvecto
 internal static unsafe partial class Module1
 {
     // Cvecto::Cvecto
-    public static Cvecto* bii(Cvecto* vecteur)
+    public static Cvecto* construire(Cvecto* vecteur)
     {
         for (int i = 0; i < 23; i++)
         {
@@ -28,7 +28,7 @@ internal static unsafe partial class Module1
     }
 
     // Cvecto::`scalar deleting destructor'
-    public static void axx(Cvecto* vecteur, uint options)
+    public static void supprimer(Cvecto* vecteur, uint options)
     {
         if ((options & 1) != 0)
         {
@@ -37,35 +37,35 @@ internal static unsafe partial class Module1
     }
 
     // Cvecto::setTextureContraste
-    public static void bio(Cvecto* vecteur, float valeur) { vecteur->valeurs[6] = valeur; }
+    public static void setTextureContraste(Cvecto* vecteur, float valeur) { vecteur->valeurs[6] = valeur; }
 
     // Cvecto::setEntropie
-    public static void bip(Cvecto* vecteur, float valeur) { vecteur->valeurs[7] = valeur; }
+    public static void setEntropie(Cvecto* vecteur, float valeur) { vecteur->valeurs[7] = valeur; }
 
     // Cvecto::setCorrelation
-    public static void biq(Cvecto* vecteur, float valeur) { vecteur->valeurs[8] = valeur; }
+    public static void setCorrelation(Cvecto* vecteur, float valeur) { vecteur->valeurs[8] = valeur; }
 
     // Cvecto::setAngularSecondMoment
-    public static void bir(Cvecto* vecteur, float valeur) { vecteur->valeurs[9] = valeur; }
+    public static void setAngularSecondMoment(Cvecto* vecteur, float valeur) { vecteur->valeurs[9] = valeur; }
 
     // Cvecto::setAverage
-    public static void bis(Cvecto* vecteur, float valeur) { vecteur->valeurs[10] = valeur; }
+    public static void setAverage(Cvecto* vecteur, float valeur) { vecteur->valeurs[10] = valeur; }
 
     // Cvecto::setHomogeneite
-    public static void biu(Cvecto* vecteur, float valeur) { vecteur->valeurs[11] = valeur; }
+    public static void setHomogeneite(Cvecto* vecteur, float valeur) { vecteur->valeurs[11] = valeur; }
 
     // Cvecto::setVariance
-    public static void biv(Cvecto* vecteur, float valeur) { vecteur->valeurs[12] = valeur; }
+    public static void setVariance(Cvecto* vecteur, float valeur) { vecteur->valeurs[12] = valeur; }
 
     // Cvecto::getVariance
-    public static float axn(Cvecto* vecteur) { return vecteur->valeurs[12]; }
+    public static float getVariance(Cvecto* vecteur) { return vecteur->valeurs[12]; }
 
     // Cvecto::setDiffVariance
-    public static void biw(Cvecto* vecteur, float valeur) { vecteur->valeurs[13] = valeur; }
+    public static void setDiffVariance(Cvecto* vecteur, float valeur) { vecteur->valeurs[13] = valeur; }
 
     // Cvecto::getDiffVariance
-    public static float bbl(Cvecto* vecteur) { return vecteur->valeurs[13]; }
+    public static float getDiffVariance(Cvecto* vecteur) { return vecteur->valeurs[13]; }
 
     // Cvecto::setMaxp
-    public static void bit(Cvecto* vecteur, float valeur) { vecteur->valeurs[14] = valeur; }
+    public static void setMaxp(Cvecto* vecteur, float valeur) { vecteur->valeurs[14] = valeur; }
 }

@@ -23,7 +23,7 @@ internal static unsafe partial class Module1
     }
 
     // Hough::Hough(seuil, image, largeur, hauteur, profondeur)
-    public static Hough* bmc(Hough* h, int seuil, byte* image, int largeur, int hauteur, int profondeur)
+    public static Hough* construire(Hough* h, int seuil, byte* image, int largeur, int hauteur, int profondeur)
     {
         h->image = image;
         h->seuil = seuil;
@@ -38,7 +38,7 @@ internal static unsafe partial class Module1
     // standard (angles en degrés, distance en voxels, votes). Theta couvre [0, 180[, phi [0, 180[
     // et rho peut être négatif : la normale, prise au signe près, a y > 0, ou y = 0 et x > 0, ou
     // suit z ; si bien que chaque plan n'a qu'une case (une seule pour phi = 0).
-    public static void bmd(Hough* h)
+    public static void calculer(Hough* h)
     {
         int dmax = HoughDistanceMax(h), nbRho = 2 * dmax + 1;
         double[] cosT = new double[HOUGH_THETA], sinT = new double[HOUGH_THETA], cosP = new double[HOUGH_PHI], sinP = new double[HOUGH_PHI];
@@ -74,7 +74,7 @@ internal static unsafe partial class Module1
     }
 
     // Hough::~Hough
-    public static void bmh(Hough* h)
+    public static void detruire(Hough* h)
     {
         free(h->accumulateur);
         h->accumulateur = null;

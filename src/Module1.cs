@@ -144,7 +144,7 @@ internal static unsafe partial class Module1
     }
 
     // operator new[]
-    public static void* ctc(uint taille)
+    public static void* newTableau(uint taille)
     {
         return malloc(taille);
     }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 // Classe native Wavelet (96 octets) : décomposition en ondelettes 3-D d'un volume, rangée à la
 // manière de Mallat dans un volume de coefficients : à chaque niveau, la boîte de l'approximation
 // est filtrée selon x, y et z puis remplacée par ses 8 sous-bandes (l'approximation dans le coin
-// d'origine). À l'octet 44, l'adresse du filtre passe-bas que rend cpm.
+// d'origine). À l'octet 44, l'adresse du filtre passe-bas que rend lireFiltre.
 [StructLayout(LayoutKind.Explicit, Size = 96)]
 public unsafe struct Wavelet
 {
@@ -31,7 +31,7 @@ internal static unsafe partial class Module1
     public const string FICHIER_ONDELETTES = "ondelettes.txt";
 
     // Wavelet::Wavelet(image, largeur, hauteur, profondeur, type)
-    public static Wavelet* cpl(Wavelet* w, byte* image, int largeur, int hauteur, int profondeur, string type)
+    public static Wavelet* construire(Wavelet* w, byte* image, int largeur, int hauteur, int profondeur, string type)
     {
         int n = largeur * hauteur * profondeur;
         w->image = image;
@@ -54,7 +54,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::lireFiltre(chemin) : le filtre passe-bas du type de l'ondelette.
-    public static float* cpm(Wavelet* w, string chemin)
+    public static float* lireFiltre(Wavelet* w, string chemin)
     {
         string type = new string(w->type);
         foreach (string ligne in File.ReadAllLines(Path.Combine(chemin, FICHIER_ONDELETTES)))
@@ -75,7 +75,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::bancDeFiltres : le passe-haut miroir du passe-bas, g[k] = (-1)^k h[L-1-k].
-    public static void cpn(Wavelet* w)
+    public static void bancDeFiltres(Wavelet* w)
     {
         int l = w->tailleFiltre;
         float* bas = (float*)w->filtre;
@@ -133,7 +133,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::decomposer(n) : n niveaux, chacun sur l'approximation du précédent.
-    public static void cqo(Wavelet* w, int niveaux)
+    public static void decomposer(Wavelet* w, int niveaux)
     {
         for (int j = 0; j < niveaux && (w->largeur >> j) >= 2 && (w->hauteur >> j) >= 2 && (w->profondeur >> j) >= 2; j++)
         {
@@ -143,7 +143,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::decomposerComplet(n) : n niveaux, chacun sur toutes les sous-bandes du précédent.
-    public static void cqq(Wavelet* w, int niveaux)
+    public static void decomposerComplet(Wavelet* w, int niveaux)
     {
         for (int j = 0; j < niveaux && (w->largeur >> j) >= 2 && (w->hauteur >> j) >= 2 && (w->profondeur >> j) >= 2; j++)
         {
@@ -157,7 +157,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::setFenetre
-    public static void cpq(Wavelet* w, int fenX, int fenY, int fenZ)
+    public static void setFenetre(Wavelet* w, int fenX, int fenY, int fenZ)
     {
         w->fenX = fenX;
         w->fenY = fenY;
@@ -165,7 +165,7 @@ internal static unsafe partial class Module1
     }
 
     // Wavelet::~Wavelet
-    public static void cqs(Wavelet* w)
+    public static void detruire(Wavelet* w)
     {
         free(w->coefficients);
         free(w->type);

@@ -34,22 +34,22 @@ namespace DImagerie
             LibererTextures(ref imageOpenGlZ, profondeur);
             if (caracterisation != null)
             {
-                Module1.axx(caracterisation, 1U);
+                Module1.supprimer(caracterisation, 1U);
                 caracterisation = null;
             }
             if (HaralickFeaturesMatrix != null)
             {
-                Module1.bbs(HaralickFeaturesMatrix, 1U);
+                Module1.supprimer(HaralickFeaturesMatrix, 1U);
                 HaralickFeaturesMatrix = null;
             }
             if (compCC != null)
             {
-                Module1.bbr(compCC, 1U);
+                Module1.supprimer(compCC, 1U);
                 compCC = null;
             }
             if (wavelet != null)
             {
-                Module1.cqs(wavelet);
+                Module1.detruire(wavelet);
                 Module1.delete(wavelet);
                 wavelet = null;
             }
@@ -95,8 +95,8 @@ namespace DImagerie
             this.largeur = largeur;
             this.hauteur = hauteur;
             this.profondeur = profondeur;
-            image = (byte*)Module1.ctc((uint)(largeur * hauteur * profondeur));
-            imageOriginal = (byte*)Module1.ctc((uint)(largeur * hauteur * profondeur));
+            image = (byte*)Module1.newTableau((uint)(largeur * hauteur * profondeur));
+            imageOriginal = (byte*)Module1.newTableau((uint)(largeur * hauteur * profondeur));
             imgTemp = new System.Drawing.Bitmap(largeur, hauteur);
         }
 
@@ -193,7 +193,7 @@ namespace DImagerie
             ImgFiltreX = (float*)Module1.malloc((uint)(n * h * 4));
             ImgFiltreY = (float*)Module1.malloc((uint)(n * h * 4));
             ImgRedress = (float*)Module1.malloc((uint)((n / 2 - 1) * h * 4));
-            image = (byte*)Module1.ctc((uint)((n / 2 - 1) * h * profondeur));
+            image = (byte*)Module1.newTableau((uint)((n / 2 - 1) * h * profondeur));
             barre.Maximum = profondeur;
             for (int z = 0; z < profondeur; z++)
             {
@@ -205,7 +205,7 @@ namespace DImagerie
             Module1.fclose(fichier);
             largeur = h;
             hauteur = n / 2 - 1;
-            imageOriginal = (byte*)Module1.ctc((uint)(largeur * hauteur * profondeur));
+            imageOriginal = (byte*)Module1.newTableau((uint)(largeur * hauteur * profondeur));
             imgTemp = new System.Drawing.Bitmap(largeur, hauteur);
             GarderOriginal();
             OriginPath = Marshal.PtrToStringAnsi((IntPtr)nomFichier);

@@ -105,17 +105,17 @@ namespace DImagerie
             Hough* houghPlane2 = (Hough*)Module1.@new(32U);
             try
             {
-                houghPlane = houghPlane2 != null ? Module1.bmc(houghPlane2, 128, image, largeur, hauteur, profondeur) : (Hough*)0;
+                houghPlane = houghPlane2 != null ? Module1.construire(houghPlane2, 128, image, largeur, hauteur, profondeur) : (Hough*)0;
             }
             catch
             {
                 Module1.delete((void*)houghPlane2);
                 throw;
             }
-            Module1.bmd(houghPlane);
+            Module1.calculer(houghPlane);
             if (houghPlane != null)
             {
-                Module1.bmh(houghPlane);
+                Module1.detruire(houghPlane);
                 Module1.delete((void*)houghPlane);
             }
         }
@@ -146,11 +146,11 @@ namespace DImagerie
             this.profondeur = profondeur;
             uint num1 = (uint)largeur * (uint)hauteur * (uint)profondeur;
 
-            this.imageOriginal =(byte*)Module1.ctc(num1);
-            this.image =(byte*) Module1.ctc(num1);
-            this.imR = (byte*)Module1.ctc(num1);
-            this.imG =(byte*) Module1.ctc(num1);
-            this.imB = (byte*)Module1.ctc(num1);
+            this.imageOriginal =(byte*)Module1.newTableau(num1);
+            this.image =(byte*) Module1.newTableau(num1);
+            this.imR = (byte*)Module1.newTableau(num1);
+            this.imG =(byte*) Module1.newTableau(num1);
+            this.imB = (byte*)Module1.newTableau(num1);
             this.ImgRedress = (float *)null;
             this.ImgFiltreX = (float *)null;
             this.ImgFiltreY = (float *)null;
@@ -166,7 +166,7 @@ namespace DImagerie
             Cvecto* memoireVecteur = (Cvecto*)Module1.@new(92U);
             try
             {
-                vecteur = memoireVecteur != null ? Module1.bii(memoireVecteur) : (Cvecto*)0;
+                vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : (Cvecto*)0;
             }
             catch
             {
@@ -202,7 +202,7 @@ namespace DImagerie
             Cvecto *memoireVecteur = (Cvecto *)Module1.@new(92U);
             try
             {
-                vecteur = memoireVecteur != (Cvecto *)null ? Module1.bii(memoireVecteur) : (Cvecto *)null;
+                vecteur = memoireVecteur != (Cvecto *)null ? Module1.construire(memoireVecteur) : (Cvecto *)null;
             }
             catch
             {
@@ -424,13 +424,13 @@ namespace DImagerie
                 uint num3;
                 uint num4;
                 if ((uint)profondeur <= 1073741823U) { num2 = num1; } else { num2 = uint.MaxValue; }
-                this.imageOpenGlZ =(byte**) Module1.ctc(num2);
+                this.imageOpenGlZ =(byte**) Module1.newTableau(num2);
                 z = 0;
                 if (z < profondeur)
                 {
                     do
                     {
-                        byte* ptr1 = (byte*)Module1.ctc(196608U);
+                        byte* ptr1 = (byte*)Module1.newTableau(196608U);
                         *(int*)(((int)this.imageOpenGlZ + (z * 4))) =(int) ptr1;
                         z = z + 1;
                     }
@@ -438,13 +438,13 @@ namespace DImagerie
                 }
                 uint num6 = (uint)largeur * 4U;
                 if ((uint)largeur <= 1073741823U) { num3 = num6; } else { num3 = uint.MaxValue; }
-                this.imageOpenGlX = (byte **) Module1.ctc(num3);
+                this.imageOpenGlX = (byte **) Module1.newTableau(num3);
                 x = 0;
                 if (x < largeur)
                 {
                     do
                     {
-                        byte* ptr2 = (byte*)Module1.ctc(196608U);
+                        byte* ptr2 = (byte*)Module1.newTableau(196608U);
                         *(int*)(((int)this.imageOpenGlX + (x * 4))) = (int)ptr2;
                         x = x + 1;
                     }
@@ -452,13 +452,13 @@ namespace DImagerie
                 }
                 uint num8 = (uint)hauteur * 4U;
                 if ((uint)hauteur <= 1073741823U) { num4 = num8; } else { num4 = uint.MaxValue; }
-                this.imageOpenGlY =(byte**) Module1.ctc(num4);
+                this.imageOpenGlY =(byte**) Module1.newTableau(num4);
                 y = 0;
                 if (y < hauteur)
                 {
                     do
                     {
-                        byte* ptr3 = (byte*)Module1.ctc(196608U);
+                        byte* ptr3 = (byte*)Module1.newTableau(196608U);
                         *(int*)(((int)this.imageOpenGlY + (y * 4))) =(int) ptr3;
                         y = y + 1;
                     }
@@ -682,14 +682,14 @@ namespace DImagerie
             {
                 if (this.HaralickFeaturesMatrix != null)
                 {
-                    Module1.bbs(this.HaralickFeaturesMatrix, 1U);
+                    Module1.supprimer(this.HaralickFeaturesMatrix, 1U);
                     this.HaralickFeaturesMatrix = (CCooccurrence*)null;
                 }
                 CCooccurrence *matrice;
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != null ? Module1.axv(memoireMatrice, nbndg) : (CCooccurrence*)0;
+                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : (CCooccurrence*)0;
                 }
                 catch
                 {
@@ -746,17 +746,17 @@ namespace DImagerie
                     CCooccurrence* memoireDirection = (CCooccurrence*)Module1.@new((uint)104);
 				    try
 				    {
-                        directionnelle = memoireDirection != null ? Module1.axv(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, K, 0, nbndg) : (CCooccurrence *)null;
+                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, K, 0, nbndg) : (CCooccurrence *)null;
 				    }
 				    catch
 				    {
 					    Module1.delete((void *)memoireDirection);
 					    throw;
 				    }
-                    Module1.axy(this.HaralickFeaturesMatrix, directionnelle);
+                    Module1.ajouter(this.HaralickFeaturesMatrix, directionnelle);
                     if (directionnelle != null)
                     {
-                        Module1.axw(directionnelle);
+                        Module1.detruire(directionnelle);
                         Module1.delete((void *)directionnelle);
                     }
                     for (J = 100; J < 120; J=J+100)
@@ -765,17 +765,17 @@ namespace DImagerie
                             CCooccurrence* memoireInclinee = (CCooccurrence*)Module1.@new((uint)104);
                             try
                             {
-                                inclinee = memoireInclinee != null ? Module1.axv(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, K, J, nbndg) : (CCooccurrence*)0;
+                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, K, J, nbndg) : (CCooccurrence*)0;
                             }
                             catch
                             {
                                 Module1.delete((void*)memoireInclinee);
                                 throw;
                             }
-                            Module1.axy(this.HaralickFeaturesMatrix, inclinee);
+                            Module1.ajouter(this.HaralickFeaturesMatrix, inclinee);
                             if (inclinee != null)
                             {
-                                Module1.axw(inclinee);
+                                Module1.detruire(inclinee);
                                 Module1.delete((void*)inclinee);
                             }
                         }
@@ -784,17 +784,17 @@ namespace DImagerie
                 CCooccurrence* memoireVerticale = (CCooccurrence*)Module1.@new((uint)104);
 		        try
 		        {
-                    verticale = memoireVerticale != null ? Module1.axv(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
+                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
 		        }
 		        catch
 		        {
 			        Module1.delete((void *)memoireVerticale);
 			        throw;
 		        }
-                Module1.axy(this.HaralickFeaturesMatrix, verticale);
+                Module1.ajouter(this.HaralickFeaturesMatrix, verticale);
                 if (verticale != null)
                 {
-                    Module1.axw(verticale);
+                    Module1.detruire(verticale);
                     Module1.delete((void *)verticale);
                 }
                 for (I = 180; I < 360; I=I+45)
@@ -803,23 +803,23 @@ namespace DImagerie
                     CCooccurrence* memoireOpposee = (CCooccurrence*)Module1.@new((uint)104);
                     try
                     {
-                        opposee = memoireOpposee != null ? Module1.axv(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, I, 120, nbndg) : (CCooccurrence *)null;
+                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, I, 120, nbndg) : (CCooccurrence *)null;
                     }
                     catch
                     {
                         Module1.delete((void*)memoireOpposee);
                         throw;
                     }
-                    Module1.axy(this.HaralickFeaturesMatrix, opposee);
+                    Module1.ajouter(this.HaralickFeaturesMatrix, opposee);
                     if (opposee != null)
                     {
-                        Module1.axw(opposee);
+                        Module1.detruire(opposee);
                         Module1.delete((void*)opposee);
                     }
                 }
-                Module1.aya(this.HaralickFeaturesMatrix, 13);
-                Module1.azi(this.HaralickFeaturesMatrix);
-                Module1.azj(this.HaralickFeaturesMatrix, this.caracterisation);
+                Module1.moyenne(this.HaralickFeaturesMatrix, 13);
+                Module1.calculerCaracteristiques(this.HaralickFeaturesMatrix);
+                Module1.getCaracteristiques(this.HaralickFeaturesMatrix, this.caracterisation);
             }
 
      }
@@ -832,14 +832,14 @@ namespace DImagerie
             {
                 if (this.caracterisation != null)
                 {
-                    Module1.axx(this.caracterisation, 1U);
+                    Module1.supprimer(this.caracterisation, 1U);
                     this.caracterisation = (Cvecto *)null;
                 }
                 Cvecto *vecteur;
                 Cvecto *memoireVecteur = (Cvecto *)Module1.@new(92U);
                 try
                 {
-                    vecteur = memoireVecteur != null ? Module1.bii(memoireVecteur) : (Cvecto *)null;
+                    vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : (Cvecto *)null;
                 }
                 catch
                 {
@@ -849,14 +849,14 @@ namespace DImagerie
                 this.caracterisation = vecteur;
                 if (this.HaralickFeaturesMatrix != null)
                 {
-                    Module1.bbs(this.HaralickFeaturesMatrix, 1U);
+                    Module1.supprimer(this.HaralickFeaturesMatrix, 1U);
                     this.HaralickFeaturesMatrix = (CCooccurrence *)null;
                 }
                 CCooccurrence *matrice;
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != null ? Module1.axv(memoireMatrice, nbndg) : (CCooccurrence *)null;
+                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : (CCooccurrence *)null;
                 }
                 catch
                 {
@@ -911,17 +911,17 @@ namespace DImagerie
                     CCooccurrence *memoireDirection = (CCooccurrence *)Module1.@new(104U);
                     try
                     {
-                        directionnelle = memoireDirection != null ? Module1.axv(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, KK, 0, nbndg) : (CCooccurrence *)null;
+                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, KK, 0, nbndg) : (CCooccurrence *)null;
                     }
                     catch
                     {
                         Module1.delete((void *)memoireDirection);
                         throw;
                     }
-                    Module1.axy(this.HaralickFeaturesMatrix, directionnelle);
+                    Module1.ajouter(this.HaralickFeaturesMatrix, directionnelle);
                     if (directionnelle != null)
                     {
-                        Module1.axw(directionnelle);
+                        Module1.detruire(directionnelle);
                         Module1.delete((void *)directionnelle);
                     }
                     for (JJ = 100; JJ < 120; JJ=JJ+100)
@@ -930,17 +930,17 @@ namespace DImagerie
                             CCooccurrence *memoireInclinee = (CCooccurrence *)Module1.@new(104U);
                             try
                             {
-                                inclinee = memoireInclinee != null ? Module1.axv(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, KK, JJ, nbndg) : (CCooccurrence *)null;
+                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, KK, JJ, nbndg) : (CCooccurrence *)null;
                             }
                             catch
                             {
                                 Module1.delete((void *)memoireInclinee);
                                 throw;
                             }
-                            Module1.axy(this.HaralickFeaturesMatrix, inclinee);
+                            Module1.ajouter(this.HaralickFeaturesMatrix, inclinee);
                             if (inclinee != null)
                             {
-                                Module1.axw(inclinee);
+                                Module1.detruire(inclinee);
                                 Module1.delete((void *)inclinee);
                             }
                         }
@@ -949,17 +949,17 @@ namespace DImagerie
                 CCooccurrence *memoireVerticale = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    verticale = memoireVerticale != null ? Module1.axv(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
+                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
                 }
                 catch
                 {
                     Module1.delete((void *)memoireVerticale);
                     throw;
                 }
-                Module1.axy(this.HaralickFeaturesMatrix, verticale);
+                Module1.ajouter(this.HaralickFeaturesMatrix, verticale);
                 if (verticale != null)
                 {
-                    Module1.axw(verticale);
+                    Module1.detruire(verticale);
                     Module1.delete((void *)verticale);
                 }
                 for (II = 180; II < 360; II=II+45)
@@ -968,23 +968,23 @@ namespace DImagerie
                     CCooccurrence *memoireOpposee = (CCooccurrence *)Module1.@new(104U);
                     try
                     {
-                        opposee = memoireOpposee != null ? Module1.axv(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, II, 120, nbndg) : (CCooccurrence *)null;
+                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, II, 120, nbndg) : (CCooccurrence *)null;
                     }
                     catch
                     {
                         Module1.delete((void *)memoireOpposee);
                         throw;
                     }
-                    Module1.axy(this.HaralickFeaturesMatrix, opposee);
+                    Module1.ajouter(this.HaralickFeaturesMatrix, opposee);
                     if (opposee != null)
                     {
-                        Module1.axw(opposee);
+                        Module1.detruire(opposee);
                         Module1.delete((void *)opposee);
                     }
                 }
-                Module1.aya(this.HaralickFeaturesMatrix, 13);
-                Module1.azi(this.HaralickFeaturesMatrix);
-                Module1.azj(this.HaralickFeaturesMatrix, this.caracterisation);
+                Module1.moyenne(this.HaralickFeaturesMatrix, 13);
+                Module1.calculerCaracteristiques(this.HaralickFeaturesMatrix);
+                Module1.getCaracteristiques(this.HaralickFeaturesMatrix, this.caracterisation);
                 Module1.free((void *)tampon);
             }
         }
@@ -992,10 +992,10 @@ namespace DImagerie
 
         unsafe public void CalculeFeatureHaralick2(int debutX, int debutY, int debutZ)
         {
-            Module1.ayb(this.HaralickFeaturesMatrix);
-            Module1.ayd(this.HaralickFeaturesMatrix, debutX, debutY, debutZ);
-            Module1.azi(this.HaralickFeaturesMatrix);
-            Module1.azj(this.HaralickFeaturesMatrix, this.caracterisation);
+            Module1.reset(this.HaralickFeaturesMatrix);
+            Module1.remplir(this.HaralickFeaturesMatrix, debutX, debutY, debutZ);
+            Module1.calculerCaracteristiques(this.HaralickFeaturesMatrix);
+            Module1.getCaracteristiques(this.HaralickFeaturesMatrix, this.caracterisation);
         }
 
 
@@ -1091,13 +1091,13 @@ namespace DImagerie
                 nb = 7;
                 if (this.HaralickFeaturesMatrix != null)
                 {
-                    Module1.bbs(this.HaralickFeaturesMatrix, 1U);
+                    Module1.supprimer(this.HaralickFeaturesMatrix, 1U);
                 }
                 CCooccurrence *matrice;
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != (CCooccurrence *)null ? Module1.axv(memoireMatrice, this.image, dimHara, dimHara, dimHara, largeur, hauteur, profondeur, dist, 0, 0, nbndg) : (CCooccurrence*)0;
+                    matrice = memoireMatrice != (CCooccurrence *)null ? Module1.construire(memoireMatrice, this.image, dimHara, dimHara, dimHara, largeur, hauteur, profondeur, dist, 0, 0, nbndg) : (CCooccurrence*)0;
                 }
                 catch
                 {
@@ -1111,13 +1111,13 @@ namespace DImagerie
                 nb = nb + 4;
                 if (this.compCC != null)
                 {
-                    Module1.bbr(this.compCC, 1U);
+                    Module1.supprimer(this.compCC, 1U);
                 }
                 ComposanteConnexe *composante;
                 ComposanteConnexe *memoireComposante = (ComposanteConnexe *)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.bda(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
                 }
                 catch
                 {
@@ -1125,8 +1125,8 @@ namespace DImagerie
                     throw;
                 }
                 this.compCC = composante;
-                Module1.bdg(this.compCC, 0);
-                Module1.bdj(this.compCC, dimCC, dimCC, dimCC);
+                Module1.etiqueter(this.compCC, 0);
+                Module1.setFenetre(this.compCC, dimCC, dimCC, dimCC);
             }
             else if ((cc == verif) && (CCMulti == verif))
             {
@@ -1138,7 +1138,7 @@ namespace DImagerie
                 {
                     do
                     {
-                        Module1.bdj((ComposanteConnexe*)*(int*)(((int)this.compCCMulti + k * 4)), dimCC, dimCC, dimCC);
+                        Module1.setFenetre((ComposanteConnexe*)*(int*)(((int)this.compCCMulti + k * 4)), dimCC, dimCC, dimCC);
                         k++;
                     }
                     while (k < this.nbResolutionCC);
@@ -1187,7 +1187,7 @@ namespace DImagerie
             if (dwt == verif)
             {
                 this.waveletDecomposition(typeWavelet, nbdecomposition);
-                Module1.cpq(this.wavelet, dimWav, dimWav, dimWav);
+                Module1.setFenetre(this.wavelet, dimWav, dimWav, dimWav);
                 taille =(int)(nbdecomposition * 7) + 1;
             }
             if ((nb + taille) > 0)
@@ -1231,13 +1231,13 @@ namespace DImagerie
                     nb = 4;
                     if (this.compCC != null)
                     {
-                        Module1.bbr(this.compCC, 1U);
+                        Module1.supprimer(this.compCC, 1U);
                     }
                     ComposanteConnexe *composante;
                     ComposanteConnexe *memoireComposante = (ComposanteConnexe *)Module1.@new(80U);
                     try
                     {
-                        composante = memoireComposante != null ? Module1.bda(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
+                        composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
                     }
                     catch
                     {
@@ -1245,8 +1245,8 @@ namespace DImagerie
                         throw;
                     }
                     this.compCC = composante;
-                    Module1.bdg(this.compCC, 0);
-                    Module1.bdj(this.compCC, dimCC, dimCC, dimCC);
+                    Module1.etiqueter(this.compCC, 0);
+                    Module1.setFenetre(this.compCC, dimCC, dimCC, dimCC);
                 }
                 else if ((cc == verif) && (CCMulti == verif))
                 {
@@ -1258,7 +1258,7 @@ namespace DImagerie
                     {
                         do
                         {
-                            Module1.bdj((ComposanteConnexe*)*(int*)(((int)this.compCCMulti + (k * 4))),dimCC, dimCC, dimCC);
+                            Module1.setFenetre((ComposanteConnexe*)*(int*)(((int)this.compCCMulti + (k * 4))),dimCC, dimCC, dimCC);
                             k = k + 1;
                         }
                         while (k < this.nbResolutionCC);
@@ -1307,7 +1307,7 @@ namespace DImagerie
                 if (dwt == verif)
                 {
                     this.waveletDecomposition(typeWavelet, nbdecomposition);
-                    Module1.cpq(this.wavelet, dimWav, dimWav, dimWav);
+                    Module1.setFenetre(this.wavelet, dimWav, dimWav, dimWav);
                     taille = nbdecomposition;
                 }
                 if ((nb + taille) > 0)
@@ -2261,14 +2261,14 @@ namespace DImagerie
             Wavelet* ancienneOndelette = this.wavelet;
             if (ancienneOndelette != null)
             {
-                Module1.cqs(ancienneOndelette);
+                Module1.detruire(ancienneOndelette);
                 Module1.delete((void*)ancienneOndelette);
             }
             Wavelet* ondelette;
             Wavelet* memoireOndelette = (Wavelet*)Module1.@new(96U);
             try
             {
-                ondelette = memoireOndelette != null ? Module1.cpl(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
+                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
             }
             catch
             {
@@ -2276,9 +2276,9 @@ namespace DImagerie
                 throw;
             }
             this.wavelet = ondelette;
-            *(int*)((int)ondelette + 44) = (int)Module1.cpm(ondelette, chemin);
-            Module1.cpn(ondelette);
-            Module1.cqo(this.wavelet, profondeurDecomposition);
+            *(int*)((int)ondelette + 44) = (int)Module1.lireFiltre(ondelette, chemin);
+            Module1.bancDeFiltres(ondelette);
+            Module1.decomposer(this.wavelet, profondeurDecomposition);
         }
 
         /** Evenement : Decomposition complete en ondelettes de l'image
@@ -2290,14 +2290,14 @@ namespace DImagerie
             Wavelet* ancienneOndelette = this.wavelet;
             if (ancienneOndelette != null)
             {
-                Module1.cqs(ancienneOndelette);
+                Module1.detruire(ancienneOndelette);
                 Module1.delete((void*)ancienneOndelette);
             }
             Wavelet* ondelette;
             Wavelet* memoireOndelette = (Wavelet*)Module1.@new(96U);
             try
             {
-                ondelette = memoireOndelette != null ? Module1.cpl(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
+                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
             }
             catch
             {
@@ -2305,9 +2305,9 @@ namespace DImagerie
                 throw;
             }
             this.wavelet = ondelette;
-            *(int*)((int)ondelette + 44) = (int)Module1.cpm(ondelette, chemin);
-            Module1.cpn(ondelette);
-            Module1.cqq(this.wavelet, profondeurDecomposition);
+            *(int*)((int)ondelette + 44) = (int)Module1.lireFiltre(ondelette, chemin);
+            Module1.bancDeFiltres(ondelette);
+            Module1.decomposerComplet(this.wavelet, profondeurDecomposition);
         }
 
         /** Evenement : Binarisation locale de Niblack
@@ -2540,7 +2540,7 @@ namespace DImagerie
                 ComposanteConnexe* ancienneComposante = compCC;
                 if (ancienneComposante != null)
                 {
-                    Module1.bdo(ancienneComposante);
+                    Module1.detruire(ancienneComposante);
                     Module1.delete((void*)ancienneComposante);
                 }
                 dimPlan = (uint)(dimX * dimY);
@@ -2563,7 +2563,7 @@ namespace DImagerie
                 ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.bda(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
                 }
                 catch
                 {
@@ -2571,9 +2571,9 @@ namespace DImagerie
                     throw;
                 }
                 compCC = composante;
-                Module1.bdg(compCC, 0);
-                Module1.bdk(compCC);
-                Module1.bdl(compCC, caracterisation);
+                Module1.etiqueter(compCC, 0);
+                Module1.calculer(compCC);
+                Module1.getCaracteristiques(compCC, caracterisation);
             }
         }
 
@@ -2593,7 +2593,7 @@ namespace DImagerie
                 ComposanteConnexe* ancienneComposante = compCC;
                 if (ancienneComposante != null)
                 {
-                    Module1.bdo(ancienneComposante);
+                    Module1.detruire(ancienneComposante);
                     Module1.delete((void*)ancienneComposante);
                 }
                 for (x = debutX; x < dimX + debutX; x++)
@@ -2614,7 +2614,7 @@ namespace DImagerie
                 ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.bda(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
                 }
                 catch
                 {
@@ -2622,16 +2622,16 @@ namespace DImagerie
                     throw;
                 }
                 compCC = composante;
-                Module1.bdg(compCC, 0);
-                Module1.bdk(compCC);
-                Module1.bdl(compCC, caracterisation);
+                Module1.etiqueter(compCC, 0);
+                Module1.calculer(compCC);
+                Module1.getCaracteristiques(compCC, caracterisation);
             }
         }
 
         unsafe public void CalculeFeatureCC2(int debutX, int debutY, int debutZ)
         {
-            Module1.bdk(compCC, debutX, debutY, debutZ);
-            Module1.bdl(compCC, caracterisation);
+            Module1.calculer(compCC, debutX, debutY, debutZ);
+            Module1.getCaracteristiques(compCC, caracterisation);
         }
 
         /** Evenement : Preparation des composantes connexes multi-seuils
@@ -2645,7 +2645,7 @@ namespace DImagerie
             /* les composantes d'une préparation précédente sont rendues */
             for (k = 0; compCCMulti != null && k < nbResolutionCC; k++)
             {
-                Module1.bbr((ComposanteConnexe*)*(int*)((int)compCCMulti + k * 4), 1U);
+                Module1.supprimer((ComposanteConnexe*)*(int*)((int)compCCMulti + k * 4), 1U);
             }
             Module1.free(compCCMulti);
             nbResolutionCC = nbBinarisation;
@@ -2661,7 +2661,7 @@ namespace DImagerie
                     ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                     try
                     {
-                        composante = memoireComposante != null ? Module1.bda(memoireComposante, imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)null;
+                        composante = memoireComposante != null ? Module1.construire(memoireComposante, imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)null;
                     }
                     catch
                     {
@@ -2669,7 +2669,7 @@ namespace DImagerie
                         throw;
                     }
                     *(int*)((int)compCCMulti + k * 4) = (int)composante;
-                    Module1.bdg((ComposanteConnexe*)*(int*)((int)compCCMulti + k * 4), 0);
+                    Module1.etiqueter((ComposanteConnexe*)*(int*)((int)compCCMulti + k * 4), 0);
                     k = k + 1;
                 }
                 while (k < nbBinarisation);
@@ -3069,17 +3069,17 @@ namespace DImagerie
                 largeur = picture.Width;
                 height = picture.Height;
                 hauteur = height;
-                image = (byte*)Module1.ctc((uint)(profondeur * largeur * height));
-                imageOriginal = (byte*)Module1.ctc((uint)(profondeur * hauteur * largeur));
+                image = (byte*)Module1.newTableau((uint)(profondeur * largeur * height));
+                imageOriginal = (byte*)Module1.newTableau((uint)(profondeur * hauteur * largeur));
 
                 this.imgTemp = new System.Drawing.Bitmap(largeur, hauteur);
 
                 if (rgb == 1)
                 {
 
-                    this.imR = (byte*)Module1.ctc((uint)(profondeur * hauteur * largeur));
-                    this.imG = (byte*)Module1.ctc((uint)(profondeur * hauteur * largeur));
-                    this.imB = (byte*)Module1.ctc((uint)(profondeur * hauteur * largeur));
+                    this.imR = (byte*)Module1.newTableau((uint)(profondeur * hauteur * largeur));
+                    this.imG = (byte*)Module1.newTableau((uint)(profondeur * hauteur * largeur));
+                    this.imB = (byte*)Module1.newTableau((uint)(profondeur * hauteur * largeur));
                 }
             }
             if (rgb == 1)
@@ -3795,14 +3795,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.bio(tempCarac, (float)((*(float*)(((int)tempCarac + 24)) - mini) / ecart * 255));
+                    Module1.setTextureContraste(tempCarac, (float)((*(float*)(((int)tempCarac + 24)) - mini) / ecart * 255));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.bio((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setTextureContraste((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3826,14 +3826,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.bip(tempCarac, (float)((*(float*)(((int)tempCarac + 28)) - mini) * 255 / ecart));
+                    Module1.setEntropie(tempCarac, (float)((*(float*)(((int)tempCarac + 28)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.bip((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setEntropie((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3857,14 +3857,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.biq(tempCarac, (float)((*(float*)(((int)tempCarac + 32)) - mini) * 255 / ecart));
+                    Module1.setCorrelation(tempCarac, (float)((*(float*)(((int)tempCarac + 32)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.biq((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setCorrelation((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3888,14 +3888,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.bir(tempCarac, (float)((*(float*)(((int)tempCarac + 36)) - mini) * 255 / ecart));
+                    Module1.setAngularSecondMoment(tempCarac, (float)((*(float*)(((int)tempCarac + 36)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.bir((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setAngularSecondMoment((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3919,14 +3919,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.bis(tempCarac, (float)((*(float*)(((int)tempCarac + 40)) - mini) * 255 / ecart));
+                    Module1.setAverage(tempCarac, (float)((*(float*)(((int)tempCarac + 40)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.bis((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setAverage((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3950,14 +3950,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.biu(tempCarac, (float)((*(float*)(((int)tempCarac + 44)) - mini) * 255 / ecart));
+                    Module1.setHomogeneite(tempCarac, (float)((*(float*)(((int)tempCarac + 44)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.biu((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setHomogeneite((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3981,14 +3981,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.bit(tempCarac, (float)((*(float*)(((int)tempCarac + 56)) - mini) * 255 / ecart));
+                    Module1.setMaxp(tempCarac, (float)((*(float*)(((int)tempCarac + 56)) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.bit((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setMaxp((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
@@ -3999,11 +3999,11 @@ namespace DImagerie
                 tempCarac = (Cvecto*)((int)tabNorm + i * 92);
                 if (mini > *(float*)(((int)tempCarac + 48)))
                 {
-                    mini = Module1.axn(tempCarac);
+                    mini = Module1.getVariance(tempCarac);
                 }
-                if (maxi < Module1.axn(tempCarac))
+                if (maxi < Module1.getVariance(tempCarac))
                 {
-                    maxi = Module1.axn(tempCarac);
+                    maxi = Module1.getVariance(tempCarac);
                 }
             }
             if (mini < maxi)
@@ -4012,29 +4012,29 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.biv(tempCarac, (float)((Module1.axn(tempCarac) - mini) * 255 / ecart));
+                    Module1.setVariance(tempCarac, (float)((Module1.getVariance(tempCarac) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.biv((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setVariance((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
             tabNorm = this.caracterisation;
-            maxi = Module1.bbl(tabNorm);
+            maxi = Module1.getDiffVariance(tabNorm);
             mini = maxi;
             for (i = 1; i < this.nbCaracterisations; i++)
             {
                 tempCarac = (Cvecto*)((int)tabNorm + i * 92);
-                if (mini > Module1.bbl(tempCarac))
+                if (mini > Module1.getDiffVariance(tempCarac))
                 {
-                    mini = Module1.bbl(tempCarac);
+                    mini = Module1.getDiffVariance(tempCarac);
                 }
-                if (maxi < Module1.bbl(tempCarac))
+                if (maxi < Module1.getDiffVariance(tempCarac))
                 {
-                    maxi = Module1.bbl(tempCarac);
+                    maxi = Module1.getDiffVariance(tempCarac);
                 }
             }
             if (mini < maxi)
@@ -4043,14 +4043,14 @@ namespace DImagerie
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
                     tempCarac = (Cvecto*)((int)this.caracterisation + i * 92);
-                    Module1.biw(tempCarac, (float)((Module1.bbl(tempCarac) - mini) * 255 / ecart));
+                    Module1.setDiffVariance(tempCarac, (float)((Module1.getDiffVariance(tempCarac) - mini) * 255 / ecart));
                 }
             }
             else
             {
                 for (i = 0; i < this.nbCaracterisations; i++)
                 {
-                    Module1.biw((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
+                    Module1.setDiffVariance((Cvecto*)((int)this.caracterisation + i * 92), (float)0);
                 }
             }
         }
@@ -4060,9 +4060,9 @@ namespace DImagerie
             byte* source;
             int larg, haut;
 
-            if (*(int*)((int)im + 8) == 0) { larg = 0; } else { larg = Module1.cto(*(int*)((int)im + 4)); }
+            if (*(int*)((int)im + 8) == 0) { larg = 0; } else { larg = Module1.largeurPlan(*(int*)((int)im + 4)); }
             largeur = larg;
-            if (*(int*)((int)im + 8) == 0) { haut = 0; } else { haut = Module1.ctp(*(int*)((int)im + 4)); }
+            if (*(int*)((int)im + 8) == 0) { haut = 0; } else { haut = Module1.hauteurPlan(*(int*)((int)im + 4)); }
             hauteur = haut;
             profondeur = *(int*)((int)im + 8);
             dim = largeur * haut;
@@ -4077,7 +4077,7 @@ namespace DImagerie
                 {
                     for (z = 0; z < profondeur; z++)
                     {
-                        source = (byte*)(*(int*)im * y + (x + (int)Module1.ctr(12 * z + *(int*)((int)im + 4))));
+                        source = (byte*)(*(int*)im * y + (x + (int)Module1.donneesPlan(12 * z + *(int*)((int)im + 4))));
                         *(byte*)((int)image + largeur * y + dim * z + x) = *source;
                     }
                 }
@@ -4097,7 +4097,7 @@ namespace DImagerie
                     for (z = 0; z < profondeur; z++)
                     {
                         volume = this.VolumeData;
-                        source = (byte*)(*(int*)volume * y + (x + (int)Module1.ctr(*(int*)((int)volume + 4) + 12 * z)));
+                        source = (byte*)(*(int*)volume * y + (x + (int)Module1.donneesPlan(*(int*)((int)volume + 4) + 12 * z)));
                         *(byte*)((int)image + largeur * y + dim * z + x) = *source;
                     }
                 }
@@ -4115,7 +4115,7 @@ namespace DImagerie
                 {
                     for (z = 0; z < profondeur; z++)
                     {
-                        destination = (byte*)(*(int*)volume * y + (x + (int)Module1.ctr(*(int*)((int)volume + 4) + 12 * z)));
+                        destination = (byte*)(*(int*)volume * y + (x + (int)Module1.donneesPlan(*(int*)((int)volume + 4) + 12 * z)));
                         *destination = *(byte*)((int)image + largeur * y + dim * z + x);
                     }
                 }
@@ -4131,14 +4131,14 @@ namespace DImagerie
             CImage3D* ancienVolume = VolumeData;
             if (ancienVolume != (CImage3D*)0)
             {
-                Module1.bnw(ancienVolume);
+                Module1.detruire(ancienVolume);
                 Module1.delete((void*)ancienVolume);
             }
             CImage3D* nouveauVolume;
             CImage3D* memoireVolume = (CImage3D*)Module1.@new(16U);
             try
             {
-                nouveauVolume = memoireVolume != null ? Module1.bay(memoireVolume, largeur, hauteur, profondeur) : (CImage3D*)null;
+                nouveauVolume = memoireVolume != null ? Module1.construire(memoireVolume, largeur, hauteur, profondeur) : (CImage3D*)null;
             }
             catch
             {
@@ -4153,7 +4153,7 @@ namespace DImagerie
                     for (z = 0; z < profondeur; z++)
                     {
                         volume = VolumeData;
-                        destination = (byte*)(*(int*)volume * y + (x + (int)Module1.ctr(*(int*)((int)volume + 4) + 12 * z)));
+                        destination = (byte*)(*(int*)volume * y + (x + (int)Module1.donneesPlan(*(int*)((int)volume + 4) + 12 * z)));
                         *destination = *(byte*)((int)image + largeur * y + dim * z + x);
                     }
                 }
