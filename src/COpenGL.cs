@@ -131,40 +131,33 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
         indZ = -1;
         indY = -1;
         indX = -1;
-        float* LightAmbientTmp, LightDiffuseTmp, LightSpecTmp, LightPositionTmp;
-        LightAmbientTmp = (float*)AllocateBuffer(16u);
-        LightAmbient = LightAmbientTmp;
-        *(LightAmbientTmp) = 1.0f;
-        *(LightAmbientTmp + 1) = 1.0f;
-        *(LightAmbientTmp + 2) = 1.0f;
-        *(LightAmbientTmp + 3) = 1.0f;
+        LightAmbient = (float*)AllocateBuffer(16u);
+        *(LightAmbient) = 1.0f;
+        *(LightAmbient + 1) = 1.0f;
+        *(LightAmbient + 2) = 1.0f;
+        *(LightAmbient + 3) = 1.0f;
 
-        LightDiffuseTmp = (float*)AllocateBuffer(16u);
-        LightDiffuse = LightDiffuseTmp;
-        *(LightDiffuseTmp) = 1.0f;
-        *(LightDiffuseTmp + 1) = 1.0f;
-        *(LightDiffuseTmp + 2) = 1.0f;
-        *(LightDiffuseTmp + 3) = 1.0f;
+        LightDiffuse = (float*)AllocateBuffer(16u);
+        *(LightDiffuse) = 1.0f;
+        *(LightDiffuse + 1) = 1.0f;
+        *(LightDiffuse + 2) = 1.0f;
+        *(LightDiffuse + 3) = 1.0f;
 
-        LightSpecTmp = (float*)AllocateBuffer(16u);
-        LightSpec = LightSpecTmp;
-        *(LightSpecTmp) = 1.0f;
-        *(LightSpecTmp + 1) = 1.0f;
-        *(LightSpecTmp + 2) = 1.0f;
-        *(LightSpecTmp + 3) = 1.0f;
+        LightSpec = (float*)AllocateBuffer(16u);
+        *(LightSpec) = 1.0f;
+        *(LightSpec + 1) = 1.0f;
+        *(LightSpec + 2) = 1.0f;
+        *(LightSpec + 3) = 1.0f;
 
-        LightPositionTmp = (float*)AllocateBuffer(16u);
-        LightPosition = LightPositionTmp;
-        *(LightPositionTmp) = 0.0f;
-        *(LightPositionTmp + 1) = 0.0f;
-        *(LightPositionTmp + 2) = 0.0f;
-        *(LightPositionTmp + 3) = 1.0f;
+        LightPosition = (float*)AllocateBuffer(16u);
+        *(LightPosition) = 0.0f;
+        *(LightPosition + 1) = 0.0f;
+        *(LightPosition + 2) = 0.0f;
+        *(LightPosition + 3) = 1.0f;
 
-        DeviceContext* m_hDCTmp;
-        m_hDCTmp = m_hDC;
-        if (m_hDCTmp != null)
+        if (m_hDC != null)
         {
-            this.MySetPixelFormat(m_hDCTmp);
+            this.MySetPixelFormat(m_hDC);
             this.ReSizeGLScene(iWidth, iHeight);
             this.InitGL();
         }
@@ -181,13 +174,11 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void COpenGL_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        int choixCam;
-        choixCam = choixCamera;
         // Mode 0 uses the trackball camera, mode 1 the free-fly camera; any other value ignores
         // the event.
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
                 cameraFree->setCameraDown(true, e);
             }
@@ -201,11 +192,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
     public void COpenGL_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
     {
         Cursor = Cursors.Arrow;
-        int choixCam;
-        choixCam = choixCamera;
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
                 cameraFree->cameraMouseMove(e);
             }
@@ -219,11 +208,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void COpenGL_MouseEnter(object sender, System.EventArgs e)
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
         // The GL context is made current on entry so later draws from other events target this
         // panel.
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
+        wglMakeCurrent(m_hDC, m_hglrc);
         if (choixCamera == 1)
         {
             cameraFree->setCameraMotion(true);
@@ -242,11 +229,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void COpenGL_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        int choixCam;
-        choixCam = choixCamera;
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
                 cameraFree->setCameraDown(false, e);
             }
@@ -259,11 +244,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void COpenGL_MouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
     {
-        int choixCam;
-        choixCam = choixCamera;
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
                 cameraFree->MouseWheel(e);
             }
@@ -277,13 +260,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void COpenGL_OnKeyboard(object sender, System.Windows.Forms.KeyEventArgs e) 
     {
-        bool test = true;
-        int choixCam;
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
+        wglMakeCurrent(m_hDC, m_hglrc);
 
-        if (cube == test)
+        if (cube)
         {
             // Arrow keys and Enter are read with GetAsyncKeyState, Page Up/Down from the event, so
             // held arrow keys may act together in one event.
@@ -326,10 +305,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
             }
         }
         
-        choixCam = choixCamera;	
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
                 cameraFree->cameraOnKeyboard();
             }
@@ -346,28 +324,18 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
         float z;
         float y;
         float x;
-        int indXTmp;
-        int indYTmp;
-        int indZTmp;
-        bool test;
-        int choixCam;
-        CMaillageTriangleChRegion* maillageTmp;
-        test = true;
-        CFreeFlyCamera* tmpCam;
 
         // Scene order: camera projection and light position, then mesh, cube, rose and axes with
         // lighting, then the textured planes with lighting off.
         glClear(GL_COLOR_BUFFER_BIT | GL_DEPTH_BUFFER_BIT);
         glLoadIdentity();
 
-        choixCam = choixCamera;
-        if (choixCam != 0)
+        if (choixCamera != 0)
         {
-            if (choixCam == 1)
+            if (choixCamera == 1)
             {
-                tmpCam = cameraFree;
-                tmpCam->applyProjection();
-                glLightfv(GL_LIGHT0, GL_POSITION, tmpCam->LightPosition);
+                cameraFree->applyProjection();
+                glLightfv(GL_LIGHT0, GL_POSITION, cameraFree->LightPosition);
             }
         }
         else
@@ -375,23 +343,22 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
             glLightfv(GL_LIGHT0, GL_POSITION, camera->LightPosition);
             camera->applyProjection();
         }
-        maillageTmp = maillage;
-        if (maillageTmp != null)
+        if (maillage != null)
         {
-            if (bmaillage == test)
+            if (bmaillage)
             {
-                maillageTmp->afficheMaillage();
+                maillage->afficheMaillage();
             }
         }
-        if (cube == test)
+        if (cube)
         {
             DrawCube();
         }
-        if (rose == test)
+        if (rose)
         {
             DrawRose();
         }
-        if (repere == test)
+        if (repere)
         {
             DrawRepere();
         }
@@ -400,12 +367,11 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
         glEnable(GL_TEXTURE_2D);
         glColor3f(1.0f, 1.0f, 1.0f);
         glBindTexture(GL_TEXTURE_2D, texture[0]);
-        indXTmp = indX;
-        if (indXTmp >= 0)
+        if (indX >= 0)
         {
             // Slice index maps to [-1,1] assuming 256 slices; index 128 gives x = 1.0, drawn at
             // plane 0.
-            x = (float)(indXTmp * 2 * (1.0 / 256));
+            x = (float)(indX * 2 * (1.0 / 256));
             // The texture image is re-uploaded every frame; each buffer must hold 256*256 RGB
             // bytes.
             glTexImage2D(GL_TEXTURE_2D, 0, 4, 256, 256, 0,
@@ -417,10 +383,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
                 glTexCoord2f(0.0f, 0.0f); glVertex3f(x - 1, 1.0f, -1.0f);
             glEnd();
         }
-        indYTmp = indY;
-        if (indYTmp >= 0)
+        if (indY >= 0)
         {
-            y = (float)(indYTmp * 2 * (1.0 / 256));
+            y = (float)(indY * 2 * (1.0 / 256));
             glTexImage2D(GL_TEXTURE_2D, 0, 4, 256, 256, 0,
                          GL_RGB, GL_UNSIGNED_BYTE, textureY);	
             glBegin(GL_QUADS);		
@@ -430,10 +395,9 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
                 glTexCoord2f(0.0f, 1.0f); glVertex3f(-1.0f, y - 1, 1.0f);
             glEnd();
         }
-        indZTmp = indZ;
-        if (indZTmp >= 0)
+        if (indZ >= 0)
         {
-            z = (float)(indZTmp * 2 * (1.0 / 256));
+            z = (float)(indZ * 2 * (1.0 / 256));
             glTexImage2D(GL_TEXTURE_2D, 0, 4, 256, 256, 0,
                          GL_RGB, GL_UNSIGNED_BYTE, textureZ);
             glBegin(GL_QUADS);		
@@ -470,44 +434,32 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
 
     public void setTextureX(byte* TextureImage, int ind)
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
-        int indTmp;
-        indTmp = ind;
+        wglMakeCurrent(m_hDC, m_hglrc);
 
         // Only the pointer is stored; the caller's buffer must stay alive while the plane is
         // shown.
         textureX = TextureImage;
-        indX = indTmp;
+        indX = ind;
 
         Draw();
     }
 
     public void setTextureY(byte* TextureImage, int ind)
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
-        int indTmp;
-        indTmp = ind;
+        wglMakeCurrent(m_hDC, m_hglrc);
 
         textureY = TextureImage;
-        indY = indTmp;
+        indY = ind;
 
         Draw();
     }
 
     public void setTextureZ(byte* TextureImage, int ind)
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
-        int indTmp;
-        indTmp = ind;
+        wglMakeCurrent(m_hDC, m_hglrc);
 
         textureZ = TextureImage;
-        indZ = indTmp;
+        indZ = ind;
 
         Draw();
     }
@@ -515,9 +467,7 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
     public void setRepere([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
 bool afficherOK)
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
+        wglMakeCurrent(m_hDC, m_hglrc);
 
         this.repere = afficherOK;
         Draw();
@@ -563,9 +513,9 @@ bool value)
         int aX;
         int aY;
         int aZ;
-        int temp;
-        int tab;
-        int taille;
+        int aXPair;
+        int aYPair;
+        int aZPair;
 
         if (sc > 2)
         {
@@ -590,31 +540,31 @@ bool value)
             // runRose2 receives edge lengths rounded down to even numbers, e.g. 33 becomes 32.
             if (aX % 2 == 1)
             {
-                temp = aX - 1;
+                aXPair = aX - 1;
             }
             else
             {
-                temp = aX;
+                aXPair = aX;
             }
             
             if (aY % 2 == 1)
             {
-                tab = aY - 1;
+                aYPair = aY - 1;
             }
             else
             {
-                tab = aY;
+                aYPair = aY;
             }
             
             if (aZ % 2 == 1)
             {
-                taille = aZ - 1;
+                aZPair = aZ - 1;
             }
             else
             {
-                taille = aZ;
+                aZPair = aZ;
             }
-            image3D.runRose2(cx, cy, cz, temp, tab, taille);
+            image3D.runRose2(cx, cy, cz, aXPair, aYPair, aZPair);
         }
     }
 
@@ -624,9 +574,7 @@ bool value)
 
     public void MakeCurrent()
     {
-        DeviceContext* m_hDCTmp = m_hDC;
-        GlRenderContext* m_hglrcTmp = m_hglrc;
-        wglMakeCurrent(m_hDCTmp, m_hglrcTmp);
+        wglMakeCurrent(m_hDC, m_hglrc);
 
         Draw();
     }
