@@ -74,10 +74,10 @@ public unsafe struct CFreeFlyCamera
 
     public void cameraOnKeyboard()
     {
-        if (GetAsyncKeyState('Z') != 0) Avancer(VITESSE, 0);
-        if (GetAsyncKeyState('S') != 0) Avancer(-VITESSE, 0);
-        if (GetAsyncKeyState('Q') != 0) Avancer(0, -VITESSE);
-        if (GetAsyncKeyState('D') != 0) Avancer(0, VITESSE);
+        if (GetAsyncKeyState(Keys.Z) != 0) Avancer(VITESSE, 0);
+        if (GetAsyncKeyState(Keys.S) != 0) Avancer(-VITESSE, 0);
+        if (GetAsyncKeyState(Keys.Q) != 0) Avancer(0, -VITESSE);
+        if (GetAsyncKeyState(Keys.D) != 0) Avancer(0, VITESSE);
     }
 
     public void applyProjection()

@@ -266,39 +266,39 @@ internal unsafe partial class COpenGL : System.Windows.Forms.Panel
         {
             // Arrow keys and Enter are read with GetAsyncKeyState, Page Up/Down from the event, so
             // held arrow keys may act together in one event.
-            if (GetAsyncKeyState(0x000D) != 0x0)
+            if (GetAsyncKeyState(Keys.Enter) != 0x0)
             {
                 CalculeCaracteristique();
             }
-            if (e.KeyValue == 0x21)
+            if (e.KeyCode == Keys.PageUp)
             {// Page Up for the cube						
                 // Steps are 1/256 of the unit range. The far side, tCubeZ + longVal, must stay
                 // below 1; the near side only above -1.
                 if ((tCubeZ + longVal) < 1)
                     tCubeZ += (1.0 / 256);
             }
-            if (e.KeyValue == 0x22)
+            if (e.KeyCode == Keys.PageDown)
             {// Page Down for the cube	
                 if (tCubeZ > -1)
                     tCubeZ -= (1.0 / 256);
             }
-            if (GetAsyncKeyState(0x0026) != 0x0)
+            if (GetAsyncKeyState(Keys.Up) != 0x0)
             {// Key Up for the cube							
                 if (tCubeY < 1)
                     tCubeY += (1.0 / 256);
             }
-            if (GetAsyncKeyState(0x0028) != 0x0)
+            if (GetAsyncKeyState(Keys.Down) != 0x0)
             {// Key Down for the cube															
                 // Y grows upward, so the lower edge is tCubeY - longVal and must stay above -1.
                 if ((tCubeY - longVal) > -1)
                     tCubeY -= (1.0 / 256);
             }
-            if (GetAsyncKeyState(0x0027) != 0x0)
+            if (GetAsyncKeyState(Keys.Right) != 0x0)
             {// Key Right for the cube															
                 if ((tCubeX + longVal) < 1)
                     tCubeX += (1.0 / 256);
             }
-            if (GetAsyncKeyState(0x0025) != 0x0)
+            if (GetAsyncKeyState(Keys.Left) != 0x0)
             {// Key Left for the cube
                 if (tCubeX > -1)
                     tCubeX -= (1.0 / 256);

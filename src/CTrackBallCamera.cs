@@ -51,7 +51,7 @@ public unsafe struct CTrackBallCamera
 
     public void cameraOnKeyboard()
     {
-        if (GetAsyncKeyState(0x24) != 0)
+        if (GetAsyncKeyState(Keys.Home) != 0)
         {
             angleX = 0;
             angleY = 0;

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 // Stand-in : remplace l'appel Windows GetAsyncKeyState par l'état du clavier que donne
 // XQueryKeymap (Xlib) ; une touche enfoncée rend 0x8000.
@@ -10,23 +11,23 @@ internal static unsafe partial class Module1
 
     // Code de touche virtuelle Windows vers keysym X : Entrée, Page préc./suiv., Début,
     // flèches, lettres.
-    private static int Keysym(int touche)
+    private static int Keysym(Keys touche)
     {
         switch (touche)
         {
-            case 0x0D: return 0xff0d;
-            case 0x21: return 0xff55;
-            case 0x22: return 0xff56;
-            case 0x24: return 0xff50;
-            case 0x25: return 0xff51;
-            case 0x26: return 0xff52;
-            case 0x27: return 0xff53;
-            case 0x28: return 0xff54;
+            case Keys.Enter: return 0xff0d;
+            case Keys.PageUp: return 0xff55;
+            case Keys.PageDown: return 0xff56;
+            case Keys.Home: return 0xff50;
+            case Keys.Left: return 0xff51;
+            case Keys.Up: return 0xff52;
+            case Keys.Right: return 0xff53;
+            case Keys.Down: return 0xff54;
         }
-        return touche >= 'A' && touche <= 'Z' ? touche + 0x20 : touche;
+        return touche >= Keys.A && touche <= Keys.Z ? (int)touche + 0x20 : (int)touche;
     }
 
-    public static short GetAsyncKeyState(int touche)
+    public static short GetAsyncKeyState(Keys touche)
     {
         IntPtr display = DisplayGL();
         if (display == IntPtr.Zero)
