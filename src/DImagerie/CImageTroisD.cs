@@ -105,18 +105,18 @@ namespace DImagerie
             Hough* houghPlane2 = (Hough*)Module1.@new(32U);
             try
             {
-                houghPlane = houghPlane2 != null ? Module1.construire(houghPlane2, 128, image, largeur, hauteur, profondeur) : (Hough*)0;
+                houghPlane = houghPlane2 != null ? Module1.construire(houghPlane2, 128, image, largeur, hauteur, profondeur) : null;
             }
             catch
             {
-                Module1.delete((void*)houghPlane2);
+                Module1.delete(houghPlane2);
                 throw;
             }
             Module1.calculer(houghPlane);
             if (houghPlane != null)
             {
                 Module1.detruire(houghPlane);
-                Module1.delete((void*)houghPlane);
+                Module1.delete(houghPlane);
             }
         }
 
@@ -133,14 +133,14 @@ namespace DImagerie
         {
             this.compCCMulti = null;
             this.binarisationWithConfig = false;
-            this.wavelet = (Wavelet *)null;
-            this.imageSegmente = (byte *)null;
-            this.imageFFT = (byte *)null;
-            this.imageAutocorrelation = (byte *)null;
-            this.spatial = (FftwComplex *)null;
-            this.frequency = (FftwComplex *)null;
-            this.tempModule = (double *)null;
-            this.tabdir = (int *)null;
+            this.wavelet = null;
+            this.imageSegmente = null;
+            this.imageFFT = null;
+            this.imageAutocorrelation = null;
+            this.spatial = null;
+            this.frequency = null;
+            this.tempModule = null;
+            this.tabdir = null;
             this.largeur = largeur;
             this.hauteur = hauteur;
             this.profondeur = profondeur;
@@ -151,83 +151,83 @@ namespace DImagerie
             this.imR = (byte*)Module1.newTableau(num1);
             this.imG =(byte*) Module1.newTableau(num1);
             this.imB = (byte*)Module1.newTableau(num1);
-            this.ImgRedress = (float *)null;
-            this.ImgFiltreX = (float *)null;
-            this.ImgFiltreY = (float *)null;
-            this.paramAtys = (ParamImgAtys *)null;
-            this.patient = (EnteteAtys *)null;
-            this.compCC = (ComposanteConnexe *)null;
-            this.imageNiBlack = (byte *)null;
+            this.ImgRedress = null;
+            this.ImgFiltreX = null;
+            this.ImgFiltreY = null;
+            this.paramAtys = null;
+            this.patient = null;
+            this.compCC = null;
+            this.imageNiBlack = null;
             this.imgTemp = new System.Drawing.Bitmap(largeur, hauteur);
-            this.imageOpenGlZ = (byte **)null;
-            this.imageOpenGlY = (byte **)null;
-            this.imageOpenGlX = (byte **)null;
+            this.imageOpenGlZ = null;
+            this.imageOpenGlY = null;
+            this.imageOpenGlX = null;
             Cvecto* vecteur;
             Cvecto* memoireVecteur = (Cvecto*)Module1.@new(92U);
             try
             {
-                vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : (Cvecto*)0;
+                vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : null;
             }
             catch
             {
-                Module1.delete((void*)memoireVecteur);
+                Module1.delete(memoireVecteur);
                 throw;
             }
             this.caracterisation = vecteur;
-            this.HaralickFeaturesMatrix = (CCooccurrence *)null;
-            this.rose = (int *)null;
-            this.direction = (Val2 *)null;
-            this.VolumeData = (CImage3D *)null;
-            this.indColor = (int *)null;
+            this.HaralickFeaturesMatrix = null;
+            this.rose = null;
+            this.direction = null;
+            this.VolumeData = null;
+            this.indColor = null;
         }
 
         /** Evenement : Creation d'une image 3d vide
          */
         unsafe public CImageTroisD()
         {
-            this.compCCMulti = (ComposanteConnexe **)null;
+            this.compCCMulti = null;
             this.binarisationWithConfig = false;
-            this.wavelet = (Wavelet *)null;
-            this.image = (byte *)null;
-            this.imageOriginal = (byte *)null;
-            this.imageSegmente = (byte *)null;
-            this.imageFFT = (byte *)null;
-            this.imageAutocorrelation = (byte *)null;
-            this.compCC = (ComposanteConnexe *)null;
-            this.imageNiBlack = (byte *)null;
-            this.imageOpenGlZ = (byte **)null;
-            this.imageOpenGlY = (byte **)null;
-            this.imageOpenGlX = (byte **)null;
+            this.wavelet = null;
+            this.image = null;
+            this.imageOriginal = null;
+            this.imageSegmente = null;
+            this.imageFFT = null;
+            this.imageAutocorrelation = null;
+            this.compCC = null;
+            this.imageNiBlack = null;
+            this.imageOpenGlZ = null;
+            this.imageOpenGlY = null;
+            this.imageOpenGlX = null;
             Cvecto *vecteur;
             Cvecto *memoireVecteur = (Cvecto *)Module1.@new(92U);
             try
             {
-                vecteur = memoireVecteur != (Cvecto *)null ? Module1.construire(memoireVecteur) : (Cvecto *)null;
+                vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : null;
             }
             catch
             {
-                Module1.delete((void *)memoireVecteur);
+                Module1.delete(memoireVecteur);
                 throw;
             }
             this.caracterisation = vecteur;
-            this.HaralickFeaturesMatrix = (CCooccurrence *)null;
-            this.imgTemp = (System.Drawing.Bitmap)null;
-            this.rose = (int *)null;
-            this.direction = (Val2 *)null;
-            this.VolumeData = (CImage3D *)null;
-            this.indColor = (int *)null;
-            this.patient = (EnteteAtys *)null;
-            this.paramAtys = (ParamImgAtys *)null;
-            this.ImgFiltreX = (float *)null;
-            this.ImgFiltreY = (float *)null;
-            this.ImgRedress = (float *)null;
-            this.spatial = (FftwComplex *)null;
-            this.frequency = (FftwComplex *)null;
-            this.tempModule = (double *)null;
-            this.tabdir = (int *)null;
-            this.imR = (byte *)null;
-            this.imG = (byte *)null;
-            this.imB = (byte *)null;
+            this.HaralickFeaturesMatrix = null;
+            this.imgTemp = null;
+            this.rose = null;
+            this.direction = null;
+            this.VolumeData = null;
+            this.indColor = null;
+            this.patient = null;
+            this.paramAtys = null;
+            this.ImgFiltreX = null;
+            this.ImgFiltreY = null;
+            this.ImgRedress = null;
+            this.spatial = null;
+            this.frequency = null;
+            this.tempModule = null;
+            this.tabdir = null;
+            this.imR = null;
+            this.imG = null;
+            this.imB = null;
         }
 
 
@@ -683,17 +683,17 @@ namespace DImagerie
                 if (this.HaralickFeaturesMatrix != null)
                 {
                     Module1.supprimer(this.HaralickFeaturesMatrix, 1U);
-                    this.HaralickFeaturesMatrix = (CCooccurrence*)null;
+                    this.HaralickFeaturesMatrix = null;
                 }
                 CCooccurrence *matrice;
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : (CCooccurrence*)0;
+                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : null;
                 }
                 catch
                 {
-                    Module1.delete((void*)memoireMatrice);
+                    Module1.delete(memoireMatrice);
                     throw;
                 }
                 this.HaralickFeaturesMatrix = matrice;
@@ -746,18 +746,18 @@ namespace DImagerie
                     CCooccurrence* memoireDirection = (CCooccurrence*)Module1.@new((uint)104);
 				    try
 				    {
-                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, K, 0, nbndg) : (CCooccurrence *)null;
+                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, K, 0, nbndg) : null;
 				    }
 				    catch
 				    {
-					    Module1.delete((void *)memoireDirection);
+					    Module1.delete(memoireDirection);
 					    throw;
 				    }
                     Module1.ajouter(this.HaralickFeaturesMatrix, directionnelle);
                     if (directionnelle != null)
                     {
                         Module1.detruire(directionnelle);
-                        Module1.delete((void *)directionnelle);
+                        Module1.delete(directionnelle);
                     }
                     for (J = 100; J < 120; J=J+100)
                         {
@@ -765,18 +765,18 @@ namespace DImagerie
                             CCooccurrence* memoireInclinee = (CCooccurrence*)Module1.@new((uint)104);
                             try
                             {
-                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, K, J, nbndg) : (CCooccurrence*)0;
+                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, K, J, nbndg) : null;
                             }
                             catch
                             {
-                                Module1.delete((void*)memoireInclinee);
+                                Module1.delete(memoireInclinee);
                                 throw;
                             }
                             Module1.ajouter(this.HaralickFeaturesMatrix, inclinee);
                             if (inclinee != null)
                             {
                                 Module1.detruire(inclinee);
-                                Module1.delete((void*)inclinee);
+                                Module1.delete(inclinee);
                             }
                         }
                 }
@@ -784,18 +784,18 @@ namespace DImagerie
                 CCooccurrence* memoireVerticale = (CCooccurrence*)Module1.@new((uint)104);
 		        try
 		        {
-                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
+                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : null;
 		        }
 		        catch
 		        {
-			        Module1.delete((void *)memoireVerticale);
+			        Module1.delete(memoireVerticale);
 			        throw;
 		        }
                 Module1.ajouter(this.HaralickFeaturesMatrix, verticale);
                 if (verticale != null)
                 {
                     Module1.detruire(verticale);
-                    Module1.delete((void *)verticale);
+                    Module1.delete(verticale);
                 }
                 for (I = 180; I < 360; I=I+45)
                 {
@@ -803,18 +803,18 @@ namespace DImagerie
                     CCooccurrence* memoireOpposee = (CCooccurrence*)Module1.@new((uint)104);
                     try
                     {
-                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, I, 120, nbndg) : (CCooccurrence *)null;
+                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, I, 120, nbndg) : null;
                     }
                     catch
                     {
-                        Module1.delete((void*)memoireOpposee);
+                        Module1.delete(memoireOpposee);
                         throw;
                     }
                     Module1.ajouter(this.HaralickFeaturesMatrix, opposee);
                     if (opposee != null)
                     {
                         Module1.detruire(opposee);
-                        Module1.delete((void*)opposee);
+                        Module1.delete(opposee);
                     }
                 }
                 Module1.moyenne(this.HaralickFeaturesMatrix, 13);
@@ -833,34 +833,34 @@ namespace DImagerie
                 if (this.caracterisation != null)
                 {
                     Module1.supprimer(this.caracterisation, 1U);
-                    this.caracterisation = (Cvecto *)null;
+                    this.caracterisation = null;
                 }
                 Cvecto *vecteur;
                 Cvecto *memoireVecteur = (Cvecto *)Module1.@new(92U);
                 try
                 {
-                    vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : (Cvecto *)null;
+                    vecteur = memoireVecteur != null ? Module1.construire(memoireVecteur) : null;
                 }
                 catch
                 {
-                    Module1.delete((void *)memoireVecteur);
+                    Module1.delete(memoireVecteur);
                     throw;
                 }
                 this.caracterisation = vecteur;
                 if (this.HaralickFeaturesMatrix != null)
                 {
                     Module1.supprimer(this.HaralickFeaturesMatrix, 1U);
-                    this.HaralickFeaturesMatrix = (CCooccurrence *)null;
+                    this.HaralickFeaturesMatrix = null;
                 }
                 CCooccurrence *matrice;
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : (CCooccurrence *)null;
+                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, nbndg) : null;
                 }
                 catch
                 {
-                    Module1.delete((void *)memoireMatrice);
+                    Module1.delete(memoireMatrice);
                     throw;
                 }
                 
@@ -911,18 +911,18 @@ namespace DImagerie
                     CCooccurrence *memoireDirection = (CCooccurrence *)Module1.@new(104U);
                     try
                     {
-                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, KK, 0, nbndg) : (CCooccurrence *)null;
+                        directionnelle = memoireDirection != null ? Module1.construire(memoireDirection, tampon, dimX, dimY, dimZ, DIST, DIST, KK, 0, nbndg) : null;
                     }
                     catch
                     {
-                        Module1.delete((void *)memoireDirection);
+                        Module1.delete(memoireDirection);
                         throw;
                     }
                     Module1.ajouter(this.HaralickFeaturesMatrix, directionnelle);
                     if (directionnelle != null)
                     {
                         Module1.detruire(directionnelle);
-                        Module1.delete((void *)directionnelle);
+                        Module1.delete(directionnelle);
                     }
                     for (JJ = 100; JJ < 120; JJ=JJ+100)
                         {
@@ -930,18 +930,18 @@ namespace DImagerie
                             CCooccurrence *memoireInclinee = (CCooccurrence *)Module1.@new(104U);
                             try
                             {
-                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, KK, JJ, nbndg) : (CCooccurrence *)null;
+                                inclinee = memoireInclinee != null ? Module1.construire(memoireInclinee, tampon, dimX, dimY, dimZ, DIST, DIST, KK, JJ, nbndg) : null;
                             }
                             catch
                             {
-                                Module1.delete((void *)memoireInclinee);
+                                Module1.delete(memoireInclinee);
                                 throw;
                             }
                             Module1.ajouter(this.HaralickFeaturesMatrix, inclinee);
                             if (inclinee != null)
                             {
                                 Module1.detruire(inclinee);
-                                Module1.delete((void *)inclinee);
+                                Module1.delete(inclinee);
                             }
                         }
                 }
@@ -949,18 +949,18 @@ namespace DImagerie
                 CCooccurrence *memoireVerticale = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : (CCooccurrence *)null;
+                    verticale = memoireVerticale != null ? Module1.construire(memoireVerticale, tampon, dimX, dimY, dimZ, DIST, DIST, 0, 90, nbndg) : null;
                 }
                 catch
                 {
-                    Module1.delete((void *)memoireVerticale);
+                    Module1.delete(memoireVerticale);
                     throw;
                 }
                 Module1.ajouter(this.HaralickFeaturesMatrix, verticale);
                 if (verticale != null)
                 {
                     Module1.detruire(verticale);
-                    Module1.delete((void *)verticale);
+                    Module1.delete(verticale);
                 }
                 for (II = 180; II < 360; II=II+45)
                 {
@@ -968,24 +968,24 @@ namespace DImagerie
                     CCooccurrence *memoireOpposee = (CCooccurrence *)Module1.@new(104U);
                     try
                     {
-                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, II, 120, nbndg) : (CCooccurrence *)null;
+                        opposee = memoireOpposee != null ? Module1.construire(memoireOpposee, tampon, dimX, dimY, dimZ, DIST, DIST, II, 120, nbndg) : null;
                     }
                     catch
                     {
-                        Module1.delete((void *)memoireOpposee);
+                        Module1.delete(memoireOpposee);
                         throw;
                     }
                     Module1.ajouter(this.HaralickFeaturesMatrix, opposee);
                     if (opposee != null)
                     {
                         Module1.detruire(opposee);
-                        Module1.delete((void *)opposee);
+                        Module1.delete(opposee);
                     }
                 }
                 Module1.moyenne(this.HaralickFeaturesMatrix, 13);
                 Module1.calculerCaracteristiques(this.HaralickFeaturesMatrix);
                 Module1.getCaracteristiques(this.HaralickFeaturesMatrix, this.caracterisation);
-                Module1.free((void *)tampon);
+                Module1.free(tampon);
             }
         }
 
@@ -1097,11 +1097,11 @@ namespace DImagerie
                 CCooccurrence *memoireMatrice = (CCooccurrence *)Module1.@new(104U);
                 try
                 {
-                    matrice = memoireMatrice != (CCooccurrence *)null ? Module1.construire(memoireMatrice, this.image, dimHara, dimHara, dimHara, largeur, hauteur, profondeur, dist, 0, 0, nbndg) : (CCooccurrence*)0;
+                    matrice = memoireMatrice != null ? Module1.construire(memoireMatrice, this.image, dimHara, dimHara, dimHara, largeur, hauteur, profondeur, dist, 0, 0, nbndg) : null;
                 }
                 catch
                 {
-                    Module1.delete((void *)memoireMatrice);
+                    Module1.delete(memoireMatrice);
                     throw;
                 }
                 this.HaralickFeaturesMatrix = matrice;
@@ -1117,11 +1117,11 @@ namespace DImagerie
                 ComposanteConnexe *memoireComposante = (ComposanteConnexe *)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : null;
                 }
                 catch
                 {
-                    Module1.delete((void*)memoireComposante);
+                    Module1.delete(memoireComposante);
                     throw;
                 }
                 this.compCC = composante;
@@ -1158,7 +1158,7 @@ namespace DImagerie
                 FftwComplex* ancienSpatial = this.spatial;
                 if (ancienSpatial != null)
                 {
-                    Module1.fftw_free((void*)ancienSpatial);
+                    Module1.fftw_free(ancienSpatial);
                 }
                 uint dimMotif = (uint)(dimRose * dimRose * dimRose);
                 uint tailleComplexe = dimMotif * (uint)16;
@@ -1166,7 +1166,7 @@ namespace DImagerie
                 FftwComplex* ancienneFrequence = this.frequency;
                 if (ancienneFrequence != null)
                 {
-                    Module1.fftw_free((void*)ancienneFrequence);
+                    Module1.fftw_free(ancienneFrequence);
                 }
                 this.frequency = (FftwComplex*)Module1.fftw_malloc(tailleComplexe);
                 double* ancienModule = this.tempModule;
@@ -1178,7 +1178,7 @@ namespace DImagerie
                 int* ancienTabdir = this.tabdir;
                 if (ancienTabdir != null)
                 {
-                    Module1.free((void*)ancienTabdir);
+                    Module1.free(ancienTabdir);
                 }
                 this.tabdir =(int*) Module1.malloc((uint)52);
 
@@ -1237,11 +1237,11 @@ namespace DImagerie
                     ComposanteConnexe *memoireComposante = (ComposanteConnexe *)Module1.@new(80U);
                     try
                     {
-                        composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)0;
+                        composante = memoireComposante != null ? Module1.construire(memoireComposante, this.imageNiBlack, largeur, hauteur, profondeur) : null;
                     }
                     catch
                     {
-                        Module1.delete((void*)memoireComposante);
+                        Module1.delete(memoireComposante);
                         throw;
                     }
                     this.compCC = composante;
@@ -1279,7 +1279,7 @@ namespace DImagerie
                     FftwComplex *ancienSpatial = this.spatial;
                     if (ancienSpatial != null)
                     {
-                        Module1.fftw_free((void *)ancienSpatial);
+                        Module1.fftw_free(ancienSpatial);
                     }
                     uint dimMotif = (uint)(dimRose * dimRose * dimRose);
                     uint tailleComplexe = dimMotif * (uint)16;
@@ -1287,19 +1287,19 @@ namespace DImagerie
                     FftwComplex *ancienneFrequence = this.frequency;
                     if (ancienneFrequence != null)
                     {
-                        Module1.fftw_free((void *)ancienneFrequence);
+                        Module1.fftw_free(ancienneFrequence);
                     }
                     this.frequency = (FftwComplex *)Module1.fftw_malloc(tailleComplexe);
                     double *ancienModule = this.tempModule;
                     if (ancienModule != null)
                     {
-                        Module1.free((void *)ancienModule);
+                        Module1.free(ancienModule);
                     }
                     this.tempModule = (double *)Module1.malloc(dimMotif << 3);
                     int *ancienTabdir = this.tabdir;
                     if (ancienTabdir != null)
                     {
-                        Module1.free((void *)ancienTabdir);
+                        Module1.free(ancienTabdir);
                     }
                     this.tabdir = (int *)Module1.malloc(52U);
                 }
@@ -1449,10 +1449,10 @@ namespace DImagerie
                 *(byte*)((int)imagePhase + i) = (byte)valPhase;
             }
             Module1.fftw_destroy_plan(plan);
-            Module1.fftw_free((void*)entree);
-            Module1.fftw_free((void*)sortie);
-            Module1.free((void *)tabModule);
-            Module1.free((void *)tabPhase);
+            Module1.fftw_free(entree);
+            Module1.fftw_free(sortie);
+            Module1.free(tabModule);
+            Module1.free(tabPhase);
         }
 
         /** Evenement : Autocorrelation d'un motif de l'image .
@@ -1670,9 +1670,9 @@ namespace DImagerie
                 *(byte*)((int)imageAutocorrelation + i) = (byte)pow;
             }
             Module1.fftw_destroy_plan(planArriere);
-            Module1.fftw_free((void*)spatialConv);
-            Module1.fftw_free((void*)out1);
-            Module1.free((void*)tabModule);
+            Module1.fftw_free(spatialConv);
+            Module1.fftw_free(out1);
+            Module1.free(tabModule);
         }
 
 
@@ -1684,7 +1684,7 @@ namespace DImagerie
 */
         unsafe public void Autocorrelation(byte* imgtmp, int dimLarg, int dimHaut, int dimProf)
         {
-            if (imgtmp == (byte*)null)
+            if (imgtmp == null)
             {
                 imgtmp = image;
                 dimLarg = largeur;
@@ -1785,9 +1785,9 @@ namespace DImagerie
 				*(byte*)((int)imgtmp + i) = (byte)pow;
             }
             Module1.fftw_destroy_plan(planArriere);
-            Module1.fftw_free((void*)spatialConv);
-            Module1.fftw_free((void*)out1);
-            Module1.free((void*)tabModule);
+            Module1.fftw_free(spatialConv);
+            Module1.fftw_free(out1);
+            Module1.free(tabModule);
 
         }
 
@@ -1858,7 +1858,7 @@ namespace DImagerie
             int l, minDim, p, pos;
             float angleTheta, cosTheta, cosTheta2, sinTheta, angleGamma, sinGamma, cosGamma;
             int centre;
-            if (imgtmp == (byte*)null)
+            if (imgtmp == null)
             {
                 imgtmp = image;
                 dimLarg = largeur;
@@ -2125,7 +2125,7 @@ namespace DImagerie
 
                 this.CalculeIndColor();
                 this.CalculeCaracRose();
-                Module1.free((void*)imgtmp);
+                Module1.free(imgtmp);
             }
         }
 
@@ -2262,17 +2262,17 @@ namespace DImagerie
             if (ancienneOndelette != null)
             {
                 Module1.detruire(ancienneOndelette);
-                Module1.delete((void*)ancienneOndelette);
+                Module1.delete(ancienneOndelette);
             }
             Wavelet* ondelette;
             Wavelet* memoireOndelette = (Wavelet*)Module1.@new(96U);
             try
             {
-                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
+                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : null;
             }
             catch
             {
-                Module1.delete((void*)memoireOndelette);
+                Module1.delete(memoireOndelette);
                 throw;
             }
             this.wavelet = ondelette;
@@ -2291,17 +2291,17 @@ namespace DImagerie
             if (ancienneOndelette != null)
             {
                 Module1.detruire(ancienneOndelette);
-                Module1.delete((void*)ancienneOndelette);
+                Module1.delete(ancienneOndelette);
             }
             Wavelet* ondelette;
             Wavelet* memoireOndelette = (Wavelet*)Module1.@new(96U);
             try
             {
-                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : (Wavelet*)null;
+                ondelette = memoireOndelette != null ? Module1.construire(memoireOndelette, image, largeur, hauteur, profondeur, typewavelet) : null;
             }
             catch
             {
-                Module1.delete((void*)memoireOndelette);
+                Module1.delete(memoireOndelette);
                 throw;
             }
             this.wavelet = ondelette;
@@ -2321,7 +2321,7 @@ namespace DImagerie
             byte moyenne = CalculIntensiteMoy();
             if (imageNiBlack != null)
             {
-                Module1.free((void*)imageNiBlack);
+                Module1.free(imageNiBlack);
             }
             imageNiBlack = (byte*)Module1.malloc((uint)(profondeur * hauteur * largeur));
             demi = tailleBoiteBinarisation / 2;
@@ -2408,7 +2408,7 @@ namespace DImagerie
             int k;
             if (imageNiBlack != null)
             {
-                Module1.free((void*)imageNiBlack);
+                Module1.free(imageNiBlack);
             }
             imageNiBlack = (byte*)Module1.malloc((uint)(profondeur * hauteur * largeur));
             k = 0;
@@ -2439,7 +2439,7 @@ namespace DImagerie
             byte seuil = CalculIntensiteMoy();
             if (imageNiBlack != null)
             {
-                Module1.free((void*)imageNiBlack);
+                Module1.free(imageNiBlack);
             }
             imageNiBlack = (byte*)Module1.malloc((uint)(profondeur * hauteur * largeur));
             k = 0;
@@ -2541,7 +2541,7 @@ namespace DImagerie
                 if (ancienneComposante != null)
                 {
                     Module1.detruire(ancienneComposante);
-                    Module1.delete((void*)ancienneComposante);
+                    Module1.delete(ancienneComposante);
                 }
                 dimPlan = (uint)(dimX * dimY);
                 tampon = (byte*)Module1.malloc(dimPlan * (uint)dimZ << 2);
@@ -2563,11 +2563,11 @@ namespace DImagerie
                 ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : null;
                 }
                 catch
                 {
-                    Module1.delete((void*)memoireComposante);
+                    Module1.delete(memoireComposante);
                     throw;
                 }
                 compCC = composante;
@@ -2594,7 +2594,7 @@ namespace DImagerie
                 if (ancienneComposante != null)
                 {
                     Module1.detruire(ancienneComposante);
-                    Module1.delete((void*)ancienneComposante);
+                    Module1.delete(ancienneComposante);
                 }
                 for (x = debutX; x < dimX + debutX; x++)
                 {
@@ -2614,11 +2614,11 @@ namespace DImagerie
                 ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                 try
                 {
-                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : (ComposanteConnexe*)null;
+                    composante = memoireComposante != null ? Module1.construire(memoireComposante, tampon, dimX, dimY, dimZ) : null;
                 }
                 catch
                 {
-                    Module1.delete((void*)memoireComposante);
+                    Module1.delete(memoireComposante);
                     throw;
                 }
                 compCC = composante;
@@ -2661,11 +2661,11 @@ namespace DImagerie
                     ComposanteConnexe* memoireComposante = (ComposanteConnexe*)Module1.@new(80U);
                     try
                     {
-                        composante = memoireComposante != null ? Module1.construire(memoireComposante, imageNiBlack, largeur, hauteur, profondeur) : (ComposanteConnexe*)null;
+                        composante = memoireComposante != null ? Module1.construire(memoireComposante, imageNiBlack, largeur, hauteur, profondeur) : null;
                     }
                     catch
                     {
-                        Module1.delete((void*)memoireComposante);
+                        Module1.delete(memoireComposante);
                         throw;
                     }
                     *(int*)((int)compCCMulti + k * 4) = (int)composante;
@@ -4066,9 +4066,9 @@ namespace DImagerie
             hauteur = haut;
             profondeur = *(int*)((int)im + 8);
             dim = largeur * haut;
-            if (image != (byte*)0)
+            if (image != null)
             {
-                Module1.free((void*)image);
+                Module1.free(image);
             }
             image = (byte*)Module1.malloc((uint)(profondeur * hauteur * largeur));
             for (x = 0; x < largeur; x++)
@@ -4129,20 +4129,20 @@ namespace DImagerie
 
             dim = hauteur * largeur;
             CImage3D* ancienVolume = VolumeData;
-            if (ancienVolume != (CImage3D*)0)
+            if (ancienVolume != null)
             {
                 Module1.detruire(ancienVolume);
-                Module1.delete((void*)ancienVolume);
+                Module1.delete(ancienVolume);
             }
             CImage3D* nouveauVolume;
             CImage3D* memoireVolume = (CImage3D*)Module1.@new(16U);
             try
             {
-                nouveauVolume = memoireVolume != null ? Module1.construire(memoireVolume, largeur, hauteur, profondeur) : (CImage3D*)null;
+                nouveauVolume = memoireVolume != null ? Module1.construire(memoireVolume, largeur, hauteur, profondeur) : null;
             }
             catch
             {
-                Module1.delete((void*)memoireVolume);
+                Module1.delete(memoireVolume);
                 throw;
             }
             VolumeData = nouveauVolume;

@@ -1160,9 +1160,9 @@ namespace DImagerie
 				destination[i]=(sbyte)(uint)valeur;
 			}
 			Module1.fftw_destroy_plan(planInverse);
-			Module1.fftw_free((void*)entree);
-			Module1.fftw_free((void*)sortie);
-			Module1.free((void*)module);
+			Module1.fftw_free(entree);
+			Module1.fftw_free(sortie);
+			Module1.free(module);
 		}
 
 		// Calcul de la phase de la transformée de Fourier de l'image.
@@ -1209,9 +1209,9 @@ namespace DImagerie
 				}
 			}
 			Module1.fftw_destroy_plan(plan);
-			Module1.fftw_free((void*)entree);
-			Module1.fftw_free((void*)sortie);
-			Module1.free((void*)module);
+			Module1.fftw_free(entree);
+			Module1.fftw_free(sortie);
+			Module1.free(module);
 		}
 
 		// Active ou arrête la visualisation des caractéristiques de Haralick sous le carré de sélection.
