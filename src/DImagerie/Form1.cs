@@ -1238,10 +1238,9 @@ namespace DImagerie
 		// Dessine le carré de sélection et affiche les caractéristiques de Haralick de la zone.
 		private unsafe void pictureBox1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			bool VRAI=true;
 			Pen crayon=new Pen(Color.DarkOrange,1f);
 			// Recomputes only after a mouse move set change; a plain repaint does not recompute.
-			if(change==VRAI)
+			if(change)
 			{
 				e.Graphics.DrawRectangle(crayon,carreX,carreY,carreLarg,carreLarg);
 				// carreX and carreY are rescaled to voxel units in place, so the next paint event
@@ -1330,7 +1329,6 @@ namespace DImagerie
 
 		private unsafe void menuItem_kmeans_Click(object sender, System.EventArgs e)
 		{
-			bool VRAI=true;
 			int seuilGlobal=0;
 			bool sansBinarisation=false;
 			if(images3D!=null)
@@ -1340,7 +1338,7 @@ namespace DImagerie
 				images3D.binarisationWithConfig=true;
 			}
 			notrebinarisation=false;
-			if(images3D!=null && ChoixParametreCaracteristqueForm1()==VRAI)
+			if(images3D!=null && ChoixParametreCaracteristqueForm1())
 			{
 				if(!notrebinarisation)
 				{
@@ -1646,54 +1644,53 @@ namespace DImagerie
 		
 		private void Choix_Caracteristique_Click(object sender, System.EventArgs e)
 		{
-			bool VRAI=true;
 				// Each checkbox toggles a fixed slot in the feature selection array; any unmatched
 				// sender toggles slot 11.
-				if(sender.Equals(Moyenne)==VRAI)
+				if(sender.Equals(Moyenne))
 				{
 					SwitchChoice(0);
 				}
-				else if(sender.Equals(Variance)==VRAI)
+				else if(sender.Equals(Variance))
 				{
 					SwitchChoice(1);
 				}
-				else if(sender.Equals(Contraste)==VRAI)
+				else if(sender.Equals(Contraste))
 				{
 					SwitchChoice(2);
 				}
-				else if(sender.Equals(Correlation)==VRAI)
+				else if(sender.Equals(Correlation))
 				{
 					SwitchChoice(3);
 				}
-				else if(sender.Equals(Entropie)==VRAI)
+				else if(sender.Equals(Entropie))
 				{
 					SwitchChoice(4);
 				}
-				else if(sender.Equals(Homogeneite)==VRAI)
+				else if(sender.Equals(Homogeneite))
 				{
 					SwitchChoice(5);
 				}
-				else if(sender.Equals(Uniformite)==VRAI)
+				else if(sender.Equals(Uniformite))
 				{
 					SwitchChoice(6);
 				}
-				else if(sender.Equals(Quantite)==VRAI)
+				else if(sender.Equals(Quantite))
 				{
 					SwitchChoice(7);
 				}
-				else if(sender.Equals(CompaciteMoyenne)==VRAI)
+				else if(sender.Equals(CompaciteMoyenne))
 				{
 					SwitchChoice(8);
 				}
-				else if(sender.Equals(CompaciteVariance)==VRAI)
+				else if(sender.Equals(CompaciteVariance))
 				{
 					SwitchChoice(9);
 				}
-				else if(sender.Equals(VolumeMoyen)==VRAI)
+				else if(sender.Equals(VolumeMoyen))
 				{
 					SwitchChoice(10);
 				}
-				else if(sender.Equals(checkBoxWavelet)==VRAI)
+				else if(sender.Equals(checkBoxWavelet))
 				{
 					SwitchChoice(12);
 				}
@@ -1705,30 +1702,29 @@ namespace DImagerie
 
 		private void Choix_Caracteristique_Click1(object sender, System.EventArgs e)
 		{
-			bool VRAI=true;
 
 			// Alternate index mapping of the same checkboxes; unmatched senders toggle slot 6.
-			if(sender.Equals(Contraste)==VRAI)
+			if(sender.Equals(Contraste))
 			{
 				SwitchChoice(5);
 			}
-			else if(sender.Equals(Quantite)==VRAI)
+			else if(sender.Equals(Quantite))
 			{
 				SwitchChoice(0);
 			}
-			else if(sender.Equals(CompaciteMoyenne)==VRAI)
+			else if(sender.Equals(CompaciteMoyenne))
 			{
 				SwitchChoice(2);
 			}
-			else if(sender.Equals(CompaciteVariance)==VRAI)
+			else if(sender.Equals(CompaciteVariance))
 			{
 				SwitchChoice(3);
 			}
-			else if(sender.Equals(VolumeMoyen)==VRAI)
+			else if(sender.Equals(VolumeMoyen))
 			{
 				SwitchChoice(1);
 			}
-			else if(sender.Equals(checkBoxWavelet)==VRAI)
+			else if(sender.Equals(checkBoxWavelet))
 			{
 				SwitchChoice(4);
 			}
@@ -1793,15 +1789,13 @@ namespace DImagerie
 
 		private void Choix_Class_Click(object sender, System.EventArgs e)
         {
-            int tmp=(trackBarNbClass.Value);
-            nbClassKmeans= tmp; 
-            textBoxNbClass.Text = Convert.ToString(tmp);
+            nbClassKmeans=trackBarNbClass.Value;
+            textBoxNbClass.Text = Convert.ToString(nbClassKmeans);
 		}
 
         private void numericUpDownNbIteration_ValueChanged(object sender, EventArgs e)
         {
-            decimal tmp=numericUpDownNbIteration.Value;
-            nbIterationKmeans = Convert.ToInt32(tmp); 
+            nbIterationKmeans = Convert.ToInt32(numericUpDownNbIteration.Value);
         }
 
 		/// <summary>
@@ -1810,21 +1804,19 @@ namespace DImagerie
 		/// </summary>
 		private unsafe void SwitchChoice(int i)
 		{
-			int ind=i;
-			if(*((byte*)CaracteristiqueChoose+(ind))!=1)
+			if(*((byte*)CaracteristiqueChoose+i)!=1)
 			{
-                *((byte*)CaracteristiqueChoose+ind)=1;
+                *((byte*)CaracteristiqueChoose+i)=1;
 			}
 			else
 			{
-                *((byte*)CaracteristiqueChoose+ind)=0;
+                *((byte*)CaracteristiqueChoose+i)=0;
 			}
 		}
 
 		private void Choix_Binarisation_configuration_Click(object sender, System.EventArgs e)
 		{
-			bool VRAI=true;
-			if(images3D.binarisationWithConfig==VRAI)
+			if(images3D.binarisationWithConfig)
 			{
 				images3D.binarisationWithConfig=false;
 			}
@@ -1880,36 +1872,30 @@ namespace DImagerie
 
 		private void checkBoxMaillage_CheckedChanged(object sender, EventArgs e)
         {
-            bool VRAI=true;
-            COpenGL i=fenetreOpenGL;
-            if(i.bmaillage==VRAI)
+            if(fenetreOpenGL.bmaillage)
             {
-                i.bmaillage=false;
+                fenetreOpenGL.bmaillage=false;
             }
             else
             {
-                i.bmaillage=true;
+                fenetreOpenGL.bmaillage=true;
             }
         }
 
         private void splitContainer1_SplitterMoved(object sender, SplitterEventArgs e)
         {
-            COpenGL tmp=fenetreOpenGL;
-            if(tmp!=null)
+            if(fenetreOpenGL!=null)
             {
-                // Width comes from the field and height from the local copy; both refer to the
-                // same view.
-                fenetreOpenGL.ReSizeGLScene(fenetreOpenGL.Size.Width, tmp.Size.Height);
+                fenetreOpenGL.ReSizeGLScene(fenetreOpenGL.Size.Width, fenetreOpenGL.Size.Height);
                 fenetreOpenGL.Draw();
             }
         }
 
         private void splitContainer2_SplitterMoved(object sender, SplitterEventArgs e)
         {
-            COpenGL tmp=fenetreOpenGL;
-            if(tmp!=null)
+            if(fenetreOpenGL!=null)
             {
-                fenetreOpenGL.ReSizeGLScene(fenetreOpenGL.Size.Width, tmp.Size.Height);
+                fenetreOpenGL.ReSizeGLScene(fenetreOpenGL.Size.Width, fenetreOpenGL.Size.Height);
                 fenetreOpenGL.Draw();
             }
         }
