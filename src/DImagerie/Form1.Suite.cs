@@ -23,16 +23,16 @@ namespace DImagerie
 			menuItemTraitement.MenuItems.Add("FFT", new System.EventHandler(this.menuItemFFT_Click));
 			menuItemTraitement.MenuItems.Add("Autocorrélation", new System.EventHandler(this.menuItemAutocorrelation_Click));
 			menuItemTraitement.MenuItems.Add("Synthèse", new System.EventHandler(this.menuItemSynthese_Click));
-			menuItemTraitement.MenuItems.Add("Intensité", new System.EventHandler(this.menuItem6_MoveIntensity_Click));
+			menuItemTraitement.MenuItems.Add("Intensité", new System.EventHandler(this.menuItemMoveIntensity_Click));
 			menuItemTraitement.MenuItems.Add("Hough", new System.EventHandler(this.menuItem_Hough_Click));
-			menuItemTraitement.MenuItems.Add("Binarisation", new System.EventHandler(this.menuItem6_Niblack_Click));
+			menuItemTraitement.MenuItems.Add("Binarisation", new System.EventHandler(this.menuItemBinarisation_Click));
 			menuItemTraitement.MenuItems.Add("Haralick", new System.EventHandler(this.menuItemHaralick_Click));
 			menuItemTraitement.MenuItems.Add("Cube", new System.EventHandler(this.menuItemCube_Click));
 			menuItemTraitement.MenuItems.Add("Classification", new System.EventHandler(this.menuItem_kmeans_Click));
-			menuItem4.MenuItems.Add("Image Binaire", new System.EventHandler(this.menuItemBinaireVisu_Click));
-			menuItem4.MenuItems.Add("FFT", new System.EventHandler(this.menuItemFFTVisu_Click));
-			menuItem4.MenuItems.Add("Phase FFT", new System.EventHandler(this.menuItemFFTPhaseVisu_Click));
-			menuItem4.MenuItems.Add("Autocorrélation", new System.EventHandler(this.menuItemAutocorrelationVisu_Click));
+			menuItemVisualisation.MenuItems.Add("Image Binaire", new System.EventHandler(this.menuItemBinaireVisu_Click));
+			menuItemVisualisation.MenuItems.Add("FFT", new System.EventHandler(this.menuItemFFTVisu_Click));
+			menuItemVisualisation.MenuItems.Add("Phase FFT", new System.EventHandler(this.menuItemFFTPhaseVisu_Click));
+			menuItemVisualisation.MenuItems.Add("Autocorrélation", new System.EventHandler(this.menuItemAutocorrelationVisu_Click));
 			trackBarCube.Scroll += new System.EventHandler(this.trackBarCube_Scroll);
 		}
 
@@ -154,11 +154,11 @@ namespace DImagerie
 			textBoxSizeCube.Text=Convert.ToString(trackBarCube.Value);
 			trackBarCube.Visible=true;
 			textBoxSizeCube.Visible=true;
-			checkBox1.Visible=true;
+			checkBoxCube.Visible=true;
 			// Décocher « Cube » arrête le mode : l'écouteur n'est posé qu'une fois la case cochée.
-			checkBox1.CheckedChanged-=new System.EventHandler(this.checkBox1_CheckedChanged);
-			checkBox1.Checked=true;
-			checkBox1.CheckedChanged+=new System.EventHandler(this.checkBox1_CheckedChanged);
+			checkBoxCube.CheckedChanged-=new System.EventHandler(this.checkBoxCube_CheckedChanged);
+			checkBoxCube.Checked=true;
+			checkBoxCube.CheckedChanged+=new System.EventHandler(this.checkBoxCube_CheckedChanged);
 			fenetreOpenGL.setCube(true);
 			fenetreOpenGL.MakeCurrent();
 			fogl=new FormOpengl(images3D,chemin);

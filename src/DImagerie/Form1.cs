@@ -72,7 +72,7 @@ namespace DImagerie
 		int RayonMouse;
 		unsafe CMaillageTriangleChRegion* maillage;
 
-        private MenuItem menuItem4;
+        private MenuItem menuItemVisualisation;
         private Timer timer1;
         private PictureBox pictureBoxBin;
         private TextBox seuil;
@@ -128,13 +128,13 @@ namespace DImagerie
 
         private MenuItem menuItemNormaleVisu;
         private MenuItem menuItemImageSegmente;
-        private MenuItem menuItem6_ExtraireRegion;
+        private MenuItem menuItemExtraireRegion;
         private PictureBox pictureBox1;
         private ProgressBar progressBar1;
         private Label labelChargement;
         private GroupBox BoxCommande;
         private TextBox textBoxSizeCube;
-        private CheckBox checkBox1;
+        private CheckBox checkBoxCube;
         private TrackBar trackBarCube;
         private TrackBar trackBarZ;
         private TrackBar trackBarY;
@@ -184,8 +184,8 @@ namespace DImagerie
             this.menuItemFermer = new System.Windows.Forms.MenuItem();
             this.menuItemQuitter = new System.Windows.Forms.MenuItem();
             this.menuItemTraitement = new System.Windows.Forms.MenuItem();
-            this.menuItem6_ExtraireRegion = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
+            this.menuItemExtraireRegion = new System.Windows.Forms.MenuItem();
+            this.menuItemVisualisation = new System.Windows.Forms.MenuItem();
             this.menuItemNormaleVisu = new System.Windows.Forms.MenuItem();
             this.menuItemImageSegmente = new System.Windows.Forms.MenuItem();
             this.timer1 = new System.Windows.Forms.Timer(this.components);
@@ -194,7 +194,7 @@ namespace DImagerie
             this.labelChargement = new System.Windows.Forms.Label();
             this.BoxCommande = new System.Windows.Forms.GroupBox();
             this.textBoxSizeCube = new System.Windows.Forms.TextBox();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.checkBoxCube = new System.Windows.Forms.CheckBox();
             this.trackBarCube = new System.Windows.Forms.TrackBar();
             this.trackBarZ = new System.Windows.Forms.TrackBar();
             this.trackBarY = new System.Windows.Forms.TrackBar();
@@ -234,7 +234,7 @@ namespace DImagerie
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemFichier,
             this.menuItemTraitement,
-            this.menuItem4});
+            this.menuItemVisualisation});
             // 
             // menuItemFichier
             // 
@@ -268,22 +268,22 @@ namespace DImagerie
             // 
             this.menuItemTraitement.Index = 1;
             this.menuItemTraitement.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem6_ExtraireRegion});
+            this.menuItemExtraireRegion});
             this.menuItemTraitement.Text = "Traitement";
             // 
-            // menuItem6_ExtraireRegion
+            // menuItemExtraireRegion
             // 
-            this.menuItem6_ExtraireRegion.Index = 0;
-            this.menuItem6_ExtraireRegion.Text = "Extraire région";
-            this.menuItem6_ExtraireRegion.Click += new System.EventHandler(this.menuItem6_ExtraireRegion_Click);
+            this.menuItemExtraireRegion.Index = 0;
+            this.menuItemExtraireRegion.Text = "Extraire région";
+            this.menuItemExtraireRegion.Click += new System.EventHandler(this.menuItemExtraireRegion_Click);
             // 
-            // menuItem4
+            // menuItemVisualisation
             // 
-            this.menuItem4.Index = 2;
-            this.menuItem4.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemVisualisation.Index = 2;
+            this.menuItemVisualisation.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemNormaleVisu,
             this.menuItemImageSegmente});
-            this.menuItem4.Text = "Visualisation";
+            this.menuItemVisualisation.Text = "Visualisation";
             // 
             // menuItemNormaleVisu
             // 
@@ -328,7 +328,7 @@ namespace DImagerie
             // BoxCommande
             // 
             this.BoxCommande.Controls.Add(this.textBoxSizeCube);
-            this.BoxCommande.Controls.Add(this.checkBox1);
+            this.BoxCommande.Controls.Add(this.checkBoxCube);
             this.BoxCommande.Controls.Add(this.trackBarCube);
             this.BoxCommande.Controls.Add(this.trackBarZ);
             this.BoxCommande.Controls.Add(this.trackBarY);
@@ -354,16 +354,16 @@ namespace DImagerie
             this.textBoxSizeCube.TabIndex = 16;
             this.textBoxSizeCube.Visible = false;
             // 
-            // checkBox1
+            // checkBoxCube
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(16, 235);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(51, 17);
-            this.checkBox1.TabIndex = 15;
-            this.checkBox1.Text = "Cube";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.Visible = false;
+            this.checkBoxCube.AutoSize = true;
+            this.checkBoxCube.Location = new System.Drawing.Point(16, 235);
+            this.checkBoxCube.Name = "checkBoxCube";
+            this.checkBoxCube.Size = new System.Drawing.Size(51, 17);
+            this.checkBoxCube.TabIndex = 15;
+            this.checkBoxCube.Text = "Cube";
+            this.checkBoxCube.UseVisualStyleBackColor = true;
+            this.checkBoxCube.Visible = false;
             // 
             // trackBarCube
             // 
@@ -623,7 +623,7 @@ namespace DImagerie
 				radioFree.Checked=false;
 				checkRepere.Checked=false;
 				// Ends the cube mode, whose timer and window read the volume released below.
-				checkBox1.Checked=false;
+				checkBoxCube.Checked=false;
 				// The mesh goes with the view, and so does its toggle.
 				checkBoxMaillage.Visible=false;
 				BoxCommande.Enabled=false;
@@ -919,7 +919,7 @@ namespace DImagerie
 						trackBarY.Value=0;
 						trackBarZ.Value=0;
 						checkRepere.Checked=false;
-						checkBox1.Checked=false;
+						checkBoxCube.Checked=false;
 						fenetreOpenGL.ReleaseResources();
 					}
 					fenetreOpenGL=new COpenGL (this,400,400,10,10,images3D,chemin);
@@ -961,7 +961,7 @@ namespace DImagerie
 				radioTrackBall.Checked=false;
 				radioFree.Checked=false;
 				checkRepere.Checked=false;
-				checkBox1.Checked=false;
+				checkBoxCube.Checked=false;
 				checkBoxMaillage.Visible=false;
 				BoxCommande.Enabled=false;
 				pictureBox1.Image=null;
@@ -1303,15 +1303,15 @@ namespace DImagerie
 			fenetreOpenGL.MakeCurrent();
 		}
 
-		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+		private void checkBoxCube_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Stops the timer before fogl is released, because timer1_Tick dereferences fogl.
 			timer1.Stop();
 			fenetreOpenGL.setCube(false);
 			trackBarCube.Visible=false;
 			textBoxSizeCube.Visible=false;
-			checkBox1.Visible=false;
-			checkBox1.Checked=false;
+			checkBoxCube.Visible=false;
+			checkBoxCube.Checked=false;
 			if(fogl!=null)
 			{
 				fogl.ReleaseResources();
@@ -1321,7 +1321,7 @@ namespace DImagerie
 
 		//Traitement----------------------------------------------------------------
 
-		private void menuItem6_MoveIntensity_Click(object sender, System.EventArgs e)
+		private void menuItemMoveIntensity_Click(object sender, System.EventArgs e)
 		{
 			float facteur=new Random().Next(5,20)/10f;
 			images3D.MoveIntensity(facteur);
@@ -1375,7 +1375,7 @@ namespace DImagerie
 			notrebinarisation=false;
 		}
 
-		private void menuItem6_Niblack_Click(object sender, System.EventArgs e)
+		private void menuItemBinarisation_Click(object sender, System.EventArgs e)
 		{
 			if(images3D!=null)
 			{
@@ -1842,7 +1842,7 @@ namespace DImagerie
 		#endregion Classification
 
 
-		private void menuItem6_ExtraireRegion_Click(object sender, System.EventArgs e)
+		private void menuItemExtraireRegion_Click(object sender, System.EventArgs e)
 		{
             // Arms the click handler for one region growth; it is unhooked in
             // pictureBox1_MouseClick.

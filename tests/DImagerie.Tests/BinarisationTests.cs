@@ -29,7 +29,7 @@ public unsafe class BinarisationTests
         using (Form1 fenetre = new Form1())
         {
             Volumes.Fixer(fenetre, "images3D", volume);
-            Volumes.Appeler(fenetre, "menuItem6_Niblack_Click", null, EventArgs.Empty);
+            Volumes.Appeler(fenetre, "menuItemBinarisation_Click", null, EventArgs.Empty);
         }
         Assert.Equal(255, volume.imageNiBlack[(5 * 12 + 5) * 12 + 5]);
         Assert.Equal(0, volume.imageNiBlack[(1 * 12 + 1) * 12 + 1]);

@@ -46,7 +46,7 @@ public unsafe class CubeTests
             CameraTests.Tenir("Return", () => vue.COpenGL_OnKeyboard(vue, new KeyEventArgs(Keys.Return)));
             Volumes.Appeler(fenetre, "timer1_Tick", null, EventArgs.Empty);
             Assert.Contains("Quantité : 1\n", etiquette.Text);
-            ((CheckBox)typeof(Form1).GetField("checkBox1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre)).Checked = false;
+            ((CheckBox)typeof(Form1).GetField("checkBoxCube", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fenetre)).Checked = false;
             Assert.True(fogl.IsDisposed);
         }
     }

@@ -42,12 +42,12 @@ public unsafe class RegionTests
             PictureBox apercu = ClassificationTests.Champ<PictureBox>(fenetre, "pictureBox1");
             CheckBox maillage = ClassificationTests.Champ<CheckBox>(fenetre, "checkBoxMaillage");
             MouseEventArgs clic = new MouseEventArgs(MouseButtons.Left, 1, 5 * apercu.Width / 16, 5 * apercu.Height / 16, 0);
-            Volumes.Appeler(fenetre, "menuItem6_ExtraireRegion_Click", null, EventArgs.Empty);
+            Volumes.Appeler(fenetre, "menuItemExtraireRegion_Click", null, EventArgs.Empty);
             Volumes.Appeler(fenetre, "pictureBox1_MouseClick", apercu, clic);
             Assert.Equal(6 * 16 * 2, volume.maillage->nbTriangles);
             Assert.True(maillage.Visible);
             // Fermer : plus de case du maillage, et un clic armé avant ne fait rien.
-            Volumes.Appeler(fenetre, "menuItem6_ExtraireRegion_Click", null, EventArgs.Empty);
+            Volumes.Appeler(fenetre, "menuItemExtraireRegion_Click", null, EventArgs.Empty);
             Volumes.Appeler(fenetre, "menuItemFermer_Click", null, EventArgs.Empty);
             Assert.False(maillage.Visible);
             Volumes.Appeler(fenetre, "pictureBox1_MouseClick", apercu, clic);
