@@ -144,13 +144,13 @@ namespace DImagerie
             this.largeur = largeur;
             this.hauteur = hauteur;
             this.profondeur = profondeur;
-            uint num1 = (uint)largeur * (uint)hauteur * (uint)profondeur;
+            uint taille = (uint)largeur * (uint)hauteur * (uint)profondeur;
 
-            this.imageOriginal =(byte*)Module1.newTableau(num1);
-            this.image =(byte*) Module1.newTableau(num1);
-            this.imR = (byte*)Module1.newTableau(num1);
-            this.imG =(byte*) Module1.newTableau(num1);
-            this.imB = (byte*)Module1.newTableau(num1);
+            this.imageOriginal =(byte*)Module1.newTableau(taille);
+            this.image =(byte*) Module1.newTableau(taille);
+            this.imR = (byte*)Module1.newTableau(taille);
+            this.imG =(byte*) Module1.newTableau(taille);
+            this.imB = (byte*)Module1.newTableau(taille);
             this.ImgRedress = null;
             this.ImgFiltreX = null;
             this.ImgFiltreY = null;
@@ -419,47 +419,38 @@ namespace DImagerie
             if ((this.imageOpenGlX == null) && (this.imageOpenGlY == null) && (this.imageOpenGlZ == null))
             {
                 int z, x, y;
-                uint num1 = (uint)profondeur * 4U;
-                uint num2;
-                uint num3;
-                uint num4;
-                if ((uint)profondeur <= 1073741823U) { num2 = num1; } else { num2 = uint.MaxValue; }
-                this.imageOpenGlZ =(byte**) Module1.newTableau(num2);
+                this.imageOpenGlZ =(byte**) Module1.newTableau((uint)profondeur * 4U);
                 z = 0;
                 if (z < profondeur)
                 {
                     do
                     {
-                        byte* ptr1 = (byte*)Module1.newTableau(196608U);
-                        *(int*)(((int)this.imageOpenGlZ + (z * 4))) =(int) ptr1;
+                        byte* texture = (byte*)Module1.newTableau(196608U);
+                        *(int*)(((int)this.imageOpenGlZ + (z * 4))) =(int) texture;
                         z = z + 1;
                     }
                     while (z < profondeur);
                 }
-                uint num6 = (uint)largeur * 4U;
-                if ((uint)largeur <= 1073741823U) { num3 = num6; } else { num3 = uint.MaxValue; }
-                this.imageOpenGlX = (byte **) Module1.newTableau(num3);
+                this.imageOpenGlX = (byte **) Module1.newTableau((uint)largeur * 4U);
                 x = 0;
                 if (x < largeur)
                 {
                     do
                     {
-                        byte* ptr2 = (byte*)Module1.newTableau(196608U);
-                        *(int*)(((int)this.imageOpenGlX + (x * 4))) = (int)ptr2;
+                        byte* texture = (byte*)Module1.newTableau(196608U);
+                        *(int*)(((int)this.imageOpenGlX + (x * 4))) = (int)texture;
                         x = x + 1;
                     }
                     while (x < largeur);
                 }
-                uint num8 = (uint)hauteur * 4U;
-                if ((uint)hauteur <= 1073741823U) { num4 = num8; } else { num4 = uint.MaxValue; }
-                this.imageOpenGlY =(byte**) Module1.newTableau(num4);
+                this.imageOpenGlY =(byte**) Module1.newTableau((uint)hauteur * 4U);
                 y = 0;
                 if (y < hauteur)
                 {
                     do
                     {
-                        byte* ptr3 = (byte*)Module1.newTableau(196608U);
-                        *(int*)(((int)this.imageOpenGlY + (y * 4))) =(int) ptr3;
+                        byte* texture = (byte*)Module1.newTableau(196608U);
+                        *(int*)(((int)this.imageOpenGlY + (y * 4))) =(int) texture;
                         y = y + 1;
                     }
                     while (y < hauteur);
@@ -702,7 +693,7 @@ namespace DImagerie
                 k = debutX;
                 if (k < (dimX + debutX))
                 {
-                    int mnj;
+                    int dimPlan;
                     byte* tampTemp1 = (byte*)((int)tampon - debutX);
                     do
                     {
@@ -718,13 +709,13 @@ namespace DImagerie
                                 i = debutZ;
                                 if (i < (dimZ + debutZ))
                                 {
-                                    mnj = dimX * dimY;
+                                    dimPlan = dimX * dimY;
                                     byte* tampTemp3 = tampTemp2;
                                     do
                                     {
                                         *(byte*)tampTemp3 = *(byte*)(((int)image + k + (largeur * (j + (hauteur * i)))));
                                         i = i + 1;
-                                        tampTemp3 = (byte*)(mnj + (int)tampTemp3);
+                                        tampTemp3 = (byte*)(dimPlan + (int)tampTemp3);
                                     }
                                     while (i < (dimZ + debutZ));
                                 }
@@ -865,8 +856,8 @@ namespace DImagerie
                 }
                 
                 this.HaralickFeaturesMatrix = matrice;
-                uint num1 = (uint)(dimX * dimY);
-                tampon =(byte*)Module1.malloc(num1 * (uint)dimZ << 2);
+                uint dimPlan = (uint)(dimX * dimY);
+                tampon =(byte*)Module1.malloc(dimPlan * (uint)dimZ << 2);
                 
                 int k;
                 k = debutX;
@@ -892,7 +883,7 @@ namespace DImagerie
                                     {
                                         *(byte*)tampTemp3 = *(byte*)(((int)image + k + (largeur * (j + (hauteur * i)))));
                                         i = i + 1;
-                                        tampTemp3 = (byte*)(((int)num1 + (int)tampTemp3));
+                                        tampTemp3 = (byte*)(((int)dimPlan + (int)tampTemp3));
                                     }
                                     while (i < (dimZ + debutZ));
                                 }
@@ -1081,12 +1072,10 @@ namespace DImagerie
 
         unsafe public int allocationMethodeTexture(int largeur1, int hauteur1, int profondeur1, bool haralick, bool cc, bool CCMulti, bool brose, bool dwt, int dimHara, int dimCC, int dimRose, int dimWav, int dist, int nbndg, string typeWavelet, int nbdecomposition)
         {
-            bool verif;
             int nb = 0;
             int k;
-            verif = true;
             nb = 0;
-            if (haralick == verif)
+            if (haralick)
             {
                 nb = 7;
                 if (this.HaralickFeaturesMatrix != null)
@@ -1106,7 +1095,7 @@ namespace DImagerie
                 }
                 this.HaralickFeaturesMatrix = matrice;
             }
-            if ((cc == verif) && (CCMulti == !verif))
+            if (cc && !CCMulti)
             {
                 nb = nb + 4;
                 if (this.compCC != null)
@@ -1128,7 +1117,7 @@ namespace DImagerie
                 Module1.etiqueter(this.compCC, 0);
                 Module1.setFenetre(this.compCC, dimCC, dimCC, dimCC);
             }
-            else if ((cc == verif) && (CCMulti == verif))
+            else if (cc && CCMulti)
             {
                 nb = nb + 4;
                 this.PreparationMultiCC(this.nbResolutionCC);
@@ -1144,7 +1133,7 @@ namespace DImagerie
                     while (k < this.nbResolutionCC);
                 }
             }
-            if (brose == verif)
+            if (brose)
             {
                 nb = nb + 3;
                 int* ancienneRose = this.rose;
@@ -1184,7 +1173,7 @@ namespace DImagerie
 
             }
             int taille = 0;
-            if (dwt == verif)
+            if (dwt)
             {
                 this.waveletDecomposition(typeWavelet, nbdecomposition);
                 Module1.setFenetre(this.wavelet, dimWav, dimWav, dimWav);
@@ -1220,13 +1209,11 @@ namespace DImagerie
         unsafe public int allocationMethodeTextureAdj(int largeur1, int hauteur1, int profondeur1, bool contraste, bool cc, bool CCMulti, bool brose, bool dwt, int dimContraste, int dimCC, int dimRose, int dimWav, string typeWavelet, int nbdecomposition)
         {
 
-            bool verif;
             int nb = 0;
             int k;
-                verif = true;
                 int val;
 
-                if ((cc == verif) && (CCMulti == !verif))
+                if (cc && !CCMulti)
                 {
                     nb = 4;
                     if (this.compCC != null)
@@ -1248,7 +1235,7 @@ namespace DImagerie
                     Module1.etiqueter(this.compCC, 0);
                     Module1.setFenetre(this.compCC, dimCC, dimCC, dimCC);
                 }
-                else if ((cc == verif) && (CCMulti == verif))
+                else if (cc && CCMulti)
                 {
                     nb = 4;
                     this.PreparationMultiCC(this.nbResolutionCC);
@@ -1264,7 +1251,7 @@ namespace DImagerie
                         while (k < this.nbResolutionCC);
                     }
                 }
-                if (brose == verif)
+                if (brose)
                 {
                     nb = nb + 3;
                     int *ancienneRose = this.rose;
@@ -1304,7 +1291,7 @@ namespace DImagerie
                     this.tabdir = (int *)Module1.malloc(52U);
                 }
                 int taille = 0;
-                if (dwt == verif)
+                if (dwt)
                 {
                     this.waveletDecomposition(typeWavelet, nbdecomposition);
                     Module1.setFenetre(this.wavelet, dimWav, dimWav, dimWav);
@@ -1341,19 +1328,19 @@ namespace DImagerie
             maxModule = 0; maxPhase = 0; minPhase = 1E38;
 
             /* on calcul le spectre en 3 dimensions */
-            uint num1 = (uint)l * (uint)h * (uint)p;
+            uint taille = (uint)l * (uint)h * (uint)p;
             
-            double* tabModule = (double*)Module1.malloc(num1 * 8U);
-            double* tabPhase = (double*)Module1.malloc(num1 * 8U);
+            double* tabModule = (double*)Module1.malloc(taille * 8U);
+            double* tabPhase = (double*)Module1.malloc(taille * 8U);
             /* les volumes d'un spectre précédent sont rendus */
             Module1.free(this.imageFFT);
             Module1.free(this.imagePhase);
-            this.imageFFT = (byte *)Module1.malloc(num1);
-            this.imagePhase = (byte *)Module1.malloc(num1);
-            uint num2 = num1 * 16U;
-            FftwComplex* entree = (FftwComplex*)Module1.fftw_malloc(num2);
-            FftwComplex* sortie = (FftwComplex*)Module1.fftw_malloc(num2);
-            total = (int)num1;
+            this.imageFFT = (byte *)Module1.malloc(taille);
+            this.imagePhase = (byte *)Module1.malloc(taille);
+            uint tailleComplexe = taille * 16U;
+            FftwComplex* entree = (FftwComplex*)Module1.fftw_malloc(tailleComplexe);
+            FftwComplex* sortie = (FftwComplex*)Module1.fftw_malloc(tailleComplexe);
+            total = (int)taille;
             for (i = 0; i < total; i++)
             {
                 *(double*)((int)entree + i * 16) = *(byte*)((int)image1 + i);
@@ -1854,7 +1841,7 @@ namespace DImagerie
 
         unsafe public void ComputeRose(byte* imgtmp, int dimLarg, int dimHaut, int dimProf)
         {
-            int rr, maxi = 0, minT = 2147483647, theta, gamma, i, j;
+            int rr, maxi = 0, minT = int.MaxValue, theta, gamma, i, j;
             int l, minDim, p, pos;
             float angleTheta, cosTheta, cosTheta2, sinTheta, angleGamma, sinGamma, cosGamma;
             int centre;
@@ -1978,9 +1965,9 @@ namespace DImagerie
             
             int val, maxVal1, maxVal2;
             maxVal1 = 0;
-            maxVal2 = 2147483647;
+            maxVal2 = int.MaxValue;
             int* intTemp= this.indColor;
-            uint num1 = (uint)13;
+            uint reste = 13;
 
 
             do
@@ -1995,9 +1982,9 @@ namespace DImagerie
                     maxVal2 = val;
                 }
                 intTemp = (int*)(((int)intTemp + 4));
-                num1 = num1 - 1;
+                reste = reste - 1;
             }
-            while (num1 > 0);
+            while (reste > 0);
             if (maxVal1 != 0)
             {
                 l = 0;
