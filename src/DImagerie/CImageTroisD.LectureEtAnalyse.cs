@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 
 namespace DImagerie
 {
+    // CImageTroisD : lecture des volumes et de la configuration, croissance de région,
+    // caractéristiques du cube et classification.
     public partial class CImageTroisD
     {
         // Fichier de configuration, dans le dossier du volume : une ligne « Cle=valeur » par

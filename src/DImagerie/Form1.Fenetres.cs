@@ -6,7 +6,7 @@ using System.Xml;
 namespace DImagerie
 {
 	/// <summary>
-	/// Suite de Form1 : constructeur, point d'entrée et fenêtres de paramètres.
+	/// Form1 : constructeur, point d'entrée et fenêtres de paramètres.
 	/// </summary>
 	public partial class Form1
 	{

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using static Module1;
 
-// Suite de COpenGL : contexte GL, caméras, repère, cube, rose des directions et table jet.
+// COpenGL : contexte GL, caméras, repère, cube, rose des directions et table jet.
 internal unsafe partial class COpenGL
 {
     private const uint GL_DEPTH_TEST = 0x0B71;
