@@ -5,6 +5,10 @@ internal static unsafe partial class Module1
 {
     private const string FFTW = "libfftw3.so.3";
 
+    // Sens de la transformée et option de planification (fftw3.h).
+    public const int FFTW_FORWARD = -1, FFTW_BACKWARD = 1;
+    public const uint FFTW_ESTIMATE = 1U << 6;
+
     // Phase de l'image mémorisée par la synthèse de Fourier, et son nombre d'éléments (0 tant
     // qu'elle n'est pas prise).
     public static double* tempPhase;

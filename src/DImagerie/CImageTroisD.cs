@@ -1346,7 +1346,7 @@ namespace DImagerie
                 *(double*)((int)entree + i * 16) = *(byte*)((int)image1 + i);
                 *(double*)((int)entree + i * 16 + 8) = 0;
             }
-            fftw_plan_s* plan = Module1.fftw_plan_dft_3d(l, h, p, entree, sortie, -1, 64U);
+            fftw_plan_s* plan = Module1.fftw_plan_dft_3d(l, h, p, entree, sortie, Module1.FFTW_FORWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(plan);
             float frequence = (float)(l * 0.3);
             seuil = (double)frequence * frequence;
@@ -1473,7 +1473,7 @@ namespace DImagerie
                     }
                 }
             }
-            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, this.spatial, this.frequency, -1, 64U);
+            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, this.spatial, this.frequency, Module1.FFTW_FORWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planAvant);
             //ensuite on met frequency au carré
             float frequence = (float)(dimLarg * 0.01);
@@ -1499,7 +1499,7 @@ namespace DImagerie
                 *(double*)((int)spatial + i * 16) = (float)*(double*)((int)tempModule + i * 8);
                 *(double*)((int)spatial + i * 16 + 8) = 0;
             }
-            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, this.spatial, this.frequency, 1, 64U);
+            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, this.spatial, this.frequency, Module1.FFTW_BACKWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planArriere);
             for (i = 0; i < dimLarg; i++)
             {
@@ -1582,7 +1582,7 @@ namespace DImagerie
                 *(double*)((int)spatialConv + i * 16) = *(byte*)((int)image + i);
                 *(double*)((int)spatialConv + i * 16 + 8) = 0;
             }
-            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, -1, 64U);
+            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, Module1.FFTW_FORWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planAvant);
             //ensuite on met frequency au carré
             float frequence = (float)(dimLarg * 0.01);
@@ -1608,7 +1608,7 @@ namespace DImagerie
                 *(double*)((int)spatialConv + i * 16) = (float)*(double*)((int)tabModule + i * 8);
                 *(double*)((int)spatialConv + i * 16 + 8) = 0;
             }
-            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, 1, 64U);
+            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, Module1.FFTW_BACKWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planArriere);
             for (i = 0; i < dimLarg; i++)
             {
@@ -1697,7 +1697,7 @@ namespace DImagerie
                 *(double*)((int)spatialConv + i * 16) = *(byte*)((int)imgtmp + i);
                 *(double*)((int)spatialConv + i * 16 + 8) = 0;
             }
-            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, -1, 64U);
+            planAvant = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, Module1.FFTW_FORWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planAvant);
             //ensuite on met frequency au carré
             float frequence = (float)(dimLarg * 0.01);
@@ -1723,7 +1723,7 @@ namespace DImagerie
                 *(double*)((int)spatialConv + i * 16) = (float)*(double*)((int)tabModule + i * 8);
                 *(double*)((int)spatialConv + i * 16 + 8) = 0;
             }
-            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, 1, 64U);
+            planArriere = Module1.fftw_plan_dft_3d(dimLarg, dimHaut, dimProf, spatialConv, out1, Module1.FFTW_BACKWARD, Module1.FFTW_ESTIMATE);
             Module1.fftw_execute(planArriere);
             for (i = 0; i < dimLarg; i++)
             {

@@ -1079,7 +1079,7 @@ namespace DImagerie
 			// Direction -1 is the forward transform and +1 the inverse. FFTW leaves the inverse
 			// unnormalised, so the output is scaled by the element count; the min/max rescale
 			// further down absorbs this.
-			fftw_plan_s* planDirect=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,entree,sortie,-1,64u);
+			fftw_plan_s* planDirect=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,entree,sortie,Module1.FFTW_FORWARD,Module1.FFTW_ESTIMATE);
 			Module1.fftw_execute(planDirect);
 			for(int z=0;z<profondeur;z++)
 			{
@@ -1114,7 +1114,7 @@ namespace DImagerie
 				valSortie[2*i+1]=Math.Sin(Module1.tempPhase[i])*module[i];
 			}
 			Module1.fftw_destroy_plan(planDirect);
-			fftw_plan_s* planInverse=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,sortie,entree,1,64u);
+			fftw_plan_s* planInverse=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,sortie,entree,Module1.FFTW_BACKWARD,Module1.FFTW_ESTIMATE);
 			Module1.fftw_execute(planInverse);
 			double max=0d;
 			double min=1e+38;
@@ -1189,7 +1189,7 @@ namespace DImagerie
 				valEntree[2*i]=source[i];
 				valEntree[2*i+1]=0d;
 			}
-			fftw_plan_s* plan=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,entree,sortie,-1,64u);
+			fftw_plan_s* plan=Module1.fftw_plan_dft_3d(largeur,hauteur,profondeur,entree,sortie,Module1.FFTW_FORWARD,Module1.FFTW_ESTIMATE);
 			Module1.fftw_execute(plan);
 			for(int z=0;z<profondeur;z++)
 			{
