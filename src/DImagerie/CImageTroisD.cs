@@ -1944,12 +1944,10 @@ namespace DImagerie
             int l;
             if (this.indColor != null)
             {
-                Module1.free
-                    (this.indColor);
+                Module1.free(this.indColor);
             }
-            void *voidPtr1 = Module1.malloc(52U);
-            this.indColor =(int*) voidPtr1;
-            *(int*)voidPtr1 = (int)this.SumAngle(0, 0);
+            this.indColor =(int*) Module1.malloc(52U);
+            *(int*)this.indColor = (int)this.SumAngle(0, 0);
             *(int*)((int)this.indColor + 4) = (int)this.SumAngle(45, 0);
             *(int*)((int)this.indColor + 8) = (int)this.SumAngle(90, 0);
             *(int*)((int)this.indColor + 12) = (int)this.SumAngle(135, 0);

@@ -655,8 +655,7 @@ namespace DImagerie
 				// Maps the slice index onto the 0..256 texture coordinate used by the OpenGL view.
 				// For example, index 64 in a volume 128 wide gives 128. Reached only with images3D
 				// set, since the controls are enabled after loading.
-				double test=(trackBarX.Value*256d)/images3D.largeur;
-				posX=(int)test;
+				posX=(int)((trackBarX.Value*256d)/images3D.largeur);
 				indX=posX;
 				fenetreOpenGL.setTextureX(images3D.getTabX(trackBarX.Value),(posX));
 			}
@@ -681,8 +680,7 @@ namespace DImagerie
 			{
 				trackBarY.Enabled=true;
 				int posY;
-				double test=(trackBarY.Value*256d)/images3D.hauteur;
-				posY=(int)test;
+				posY=(int)((trackBarY.Value*256d)/images3D.hauteur);
 				indY=posY;
 				// The Y texture position is mirrored (256 - pos), unlike X and Z, so the plane
 				// matches the view's vertical orientation.
@@ -707,8 +705,7 @@ namespace DImagerie
 			{
 				trackBarZ.Enabled=true;
 				int posZ;
-				double test=(trackBarZ.Value*256d)/images3D.profondeur;
-				posZ=(int)test;
+				posZ=(int)((trackBarZ.Value*256d)/images3D.profondeur);
 				indZ=posZ;
 				fenetreOpenGL.setTextureZ(images3D.getTabZ(trackBarZ.Value),posZ);
 			}
@@ -734,8 +731,7 @@ namespace DImagerie
 
 				pictureBox1.Image=images3D.getImageX(trackBarX.Value);
 				int posX;
-				double test2=(trackBarX.Value*256d)/images3D.largeur;
-				posX=(int)test2;
+				posX=(int)((trackBarX.Value*256d)/images3D.largeur);
 				indX=posX;
 				fenetreOpenGL.setTextureX(images3D.getTabX(trackBarX.Value),(posX));
 			}
@@ -751,8 +747,7 @@ namespace DImagerie
 			{
 				pictureBox1.Image=images3D.getImageY(trackBarY.Value);
 				int posY;
-				double test2=(trackBarY.Value*256d)/images3D.hauteur;
-				posY=(int)test2;
+				posY=(int)((trackBarY.Value*256d)/images3D.hauteur);
 				indY=posY;
 				fenetreOpenGL.setTextureY(images3D.getTabY(trackBarY.Value),256-(posY));
 			}
@@ -768,8 +763,7 @@ namespace DImagerie
 			{
 				pictureBox1.Image=images3D.getImageZ(trackBarZ.Value);
 				int posZ;
-				double test2=(trackBarZ.Value*256d)/images3D.profondeur;
-				posZ=(int)test2;
+				posZ=(int)((trackBarZ.Value*256d)/images3D.profondeur);
 				indZ=posZ;
 				fenetreOpenGL.setTextureZ(images3D.getTabZ(trackBarZ.Value),posZ);
 			}
