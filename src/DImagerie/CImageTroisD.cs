@@ -1947,19 +1947,19 @@ namespace DImagerie
                 Module1.free(this.indColor);
             }
             this.indColor =(int*) Module1.malloc(52U);
-            *(int*)this.indColor = (int)this.SumAngle(0, 0);
-            *(int*)((int)this.indColor + 4) = (int)this.SumAngle(45, 0);
-            *(int*)((int)this.indColor + 8) = (int)this.SumAngle(90, 0);
-            *(int*)((int)this.indColor + 12) = (int)this.SumAngle(135, 0);
-            *(int*)((int)this.indColor + 16) = (int)this.SumAngle(0, 45);
-            *(int*)((int)this.indColor + 20) = (int)this.SumAngle(45, 45);
-            *(int*)((int)this.indColor + 24) = (int)this.SumAngle(90, 45);
-            *(int*)((int)this.indColor + 28) = (int)this.SumAngle(135, 45);
-            *(int*)((int)this.indColor + 32) = (int)this.SumAngle(180, 45);
-            *(int*)((int)this.indColor + 36) = (int)this.SumAngle(225, 45);
-            *(int*)((int)this.indColor + 40) = (int)this.SumAngle(270, 45);
-            *(int*)((int)this.indColor + 44) = (int)this.SumAngle(315, 45);
-            *(int*)((int)this.indColor + 48) = (int)this.SumAngle(0, 90);
+            *(int*)this.indColor = this.SumAngle(0, 0);
+            *(int*)((int)this.indColor + 4) = this.SumAngle(45, 0);
+            *(int*)((int)this.indColor + 8) = this.SumAngle(90, 0);
+            *(int*)((int)this.indColor + 12) = this.SumAngle(135, 0);
+            *(int*)((int)this.indColor + 16) = this.SumAngle(0, 45);
+            *(int*)((int)this.indColor + 20) = this.SumAngle(45, 45);
+            *(int*)((int)this.indColor + 24) = this.SumAngle(90, 45);
+            *(int*)((int)this.indColor + 28) = this.SumAngle(135, 45);
+            *(int*)((int)this.indColor + 32) = this.SumAngle(180, 45);
+            *(int*)((int)this.indColor + 36) = this.SumAngle(225, 45);
+            *(int*)((int)this.indColor + 40) = this.SumAngle(270, 45);
+            *(int*)((int)this.indColor + 44) = this.SumAngle(315, 45);
+            *(int*)((int)this.indColor + 48) = this.SumAngle(0, 90);
             
             int val, maxVal1, maxVal2;
             maxVal1 = 0;
